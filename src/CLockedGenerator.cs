@@ -1,0 +1,74 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class CLockedGenerator : CGenerator
+{
+    private void Start()
+    {
+        if (viewArena != null)
+        {
+            Color color1 = viewArena.color;
+            color1.a = 0f;
+            viewArena.color = color1;
+        }
+    }
+
+
+    public Image buttonBg;
+    void Update()
+    {
+
+        CPlayerData playerData = CPlayerController.instance.PlayerData;
+
+        if (playerData.GetMoney(chapterId) >= unlockCost)
+        {
+            Unlock();
+            btnBuyPost.interactable = true;
+        }
+        else
+        {
+            Lock();
+            btnBuyPost.interactable = false;
+        }
+    }
+
+    public void Lock()
+    {
+        Color color1 = buttonBg.color;
+        color1.a = 0f;
+        buttonBg.color = color1;
+    }
+
+    public void Unlock()
+    {
+        Color color1 = buttonBg.color;
+        color1.a = 1f;
+        buttonBg.color = color1;
+    }
+
+    public void UnlockClicked()
+    {
+        CPlayerData playerData = CPlayerController.instance.PlayerData;
+
+        if(playerData.UnlockGenerator(chapterId, id) == true){
+            CSoundManager.instance.PlayButtonEffect(CSoundManager.SoundButtonType.BuyNewGen);
+            CPlayerController.instance.Save(true);
+
+            // notify for topmenu
+            CCanvas.instance.topMenu.UpdateDisplayInfo(playerData, false);
+
+            // notify for miniGenerator
+            UiMiniGeneratorsList nextView = CCanvas.instance.ListGeneratorUI[chapterId - 1];
+            if (nextView != null)
+            {
+                nextView.UnlockGenerator(id);
+            }
+
+            UiMiniGeneratorsList miniView = CCanvas.instance.listMiniGenerator[chapterId - 1];
+            if (miniView != null)
+            {
+                miniView.UnlockGenerator(id);
+            }
+        }
+    }
+}
