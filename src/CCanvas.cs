@@ -168,7 +168,7 @@ public class CCanvas : MonoBehaviour{
 
     IEnumerator DelayShowTutorial(float delay= 1f){
         yield return new WaitForSeconds(delay);
-        if(popupTutorial.curStep < TutorialStep.FINISH){
+        if(popupTutorial.curStep < StepTutorial.Ended){
             popupTutorial.StartTutorial();
         }
         else{

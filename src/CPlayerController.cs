@@ -83,7 +83,7 @@ public class CPlayerChapter
                 {
                     return bRes;
                 }
-                BigInteger cost = genInfo.GetCostNextPost(0);
+                BigInteger cost = genInfo.GetCostNextPost(0, 0);
                 if (0 < cost && cost <= money)
                 {
                     money = money - cost;
@@ -620,6 +620,10 @@ public class CPlayerController : MonoBehaviour
 {
     public static CPlayerController instance = null;
     private const double UPDATE_TIME = 300;
+    public static class CHAPTER
+    {
+        public const int LOVE = 1;
+    }
     
     // save game
     private CPlayerData playerData;           // data luu thong tin ve game

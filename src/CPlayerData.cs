@@ -491,9 +491,9 @@ public class CPlayerData
             switch (moderatorInfo.Currency)
             {
                 case (CurrencyType.C0):
-                    if (this.cash >= (uint)moderatorInfo.Cost)
+                    if (this.Cash >= (uint)moderatorInfo.Cost)
                     {
-                        this.cash -= (uint)moderatorInfo.Cost;
+                        this.Cash -= (uint)moderatorInfo.Cost;
                         result = true;
                     }
                     break;
@@ -566,9 +566,9 @@ public class CPlayerData
         switch (upgradeInfo.Currency)
         {
             case (CurrencyType.C0):
-                if (this.cash >= (uint)cost)
+                if (this.Cash >= (uint)cost)
                 {
-                    this.cash -= (uint)cost;
+                    this.Cash -= (uint)cost;
                     result = true;
                 }
                 break;
@@ -610,7 +610,7 @@ public class CPlayerData
         //If no enough money, return false
         if (result)
         {
-            if (upgradeInfo.UpgradeType == UpgradeItemInfo.Type.GeneratorUpgrade)
+            if (upgradeInfo.UpgradeType == UpgradeItemInfo.Type.Profit)
             {
                 List<int> genIds = upgradeInfo.GenIds;
                 for (int i = 0; i < genIds.Count; i++)
@@ -710,7 +710,7 @@ public class CPlayerData
         switch (dailyRewardInfo.Currency)
         {
             case CurrencyType.C0:
-                this.cash += (uint)(dailyRewardInfo.Reward * multiplier);
+                this.Cash += (uint)(dailyRewardInfo.Reward * multiplier);
                 break;
             case CurrencyType.C1:
                 BigInteger prizeChapter1 = this.chapters[1].Money;
@@ -767,9 +767,9 @@ public class CPlayerData
         {
             case CurrencyType.C0:
                 uint cashNeed = (uint)itemInfo.Price;
-                if (this.cash >= cashNeed)
+                if (this.Cash >= cashNeed)
                 {
-                    this.cash -= cashNeed;
+                    this.Cash -= cashNeed;
                     result = true;
                 }
                 

@@ -155,7 +155,7 @@ public class CPlayerGenerator
         {
             UpgradeItemInfo itemInfo = null;
             if (upgrades.TryGetValue(upgradeId, out itemInfo) &&
-                itemInfo.UpgradeType == UpgradeItemInfo.Type.GeneratorUpgrade)
+                itemInfo.UpgradeType == UpgradeItemInfo.Type.Profit)
             {
                 result *= itemInfo.Value;
             }

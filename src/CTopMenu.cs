@@ -57,7 +57,7 @@ public class CTopMenu : MonoBehaviour {
             infoIcon.transform.localScale = newInfoScale;
         }
 
-        if(CCanvas.instance.popupTutorial.curStep > CUiTutorial.STep.End_10_Recruit)
+        if(CCanvas.instance.popupTutorial.curStep > StepTutorial.ShowClickCloseButton)
         {
             DateTime curDate = DateTime.Now;
             bool buttonAvaiable = CAdsManager.instance.IsAdsAvaiable();

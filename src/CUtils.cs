@@ -2,7 +2,7 @@ using Assets.SimpleAndroidNotifications;
 using System;
 using UnityEngine;
 
-public class CUtils
+public static class CUtils
 {
     /// <summary>
     /// Push 1 notification to client
@@ -91,7 +91,7 @@ public class CUtils
         }
     }
 
-    public static string StandardizeInt(int value, int numDigit = 2)
+    public static string StandardizeInt(this int value, int numDigit = 2)
     {
         string standardString = value.ToString();
         

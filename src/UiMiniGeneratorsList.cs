@@ -175,7 +175,7 @@ public class UiMiniGeneratorsList : MonoBehaviour, IBeginDragHandler, IEndDragHa
         newHeight = offsetTop;
         // Update the gameObjects in the list
         int count = 0;
-        foreach (KeyValuePair<int, GeneratorMode> p in generatorsMode) {
+        foreach (KeyValuePair<int, GeneratorMode> p in new List<KeyValuePair<int, GeneratorMode>>(generatorsMode)) {
             int i = p.Key;
             bool bShowMini = false;
 
@@ -227,7 +227,7 @@ public class UiMiniGeneratorsList : MonoBehaviour, IBeginDragHandler, IEndDragHa
         if (generatorsMode == null)
             return;
 
-        var enumerator = generatorsMode.GetEnumerator();
+        var enumerator = new List<KeyValuePair<int, GeneratorMode>>(generatorsMode).GetEnumerator();
         while (enumerator.MoveNext()) {
             int id = enumerator.Current.Key;
             bool bUnlock = normalFullGenerators[id].Status == CGenerator.STATUS.UNLOCKED;
