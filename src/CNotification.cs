@@ -79,7 +79,7 @@ public class CNotification
                 foreach( int key  in collectionBoosted.Keys )
                 {
                     double deltaTime = collectionDictionary[key].NextCollectTime.Subtract(timeNow.ToUniversalTime()).TotalSeconds;
-                    string cash = text.GetTextString("TXT_CURRENCY_NAME_" + (chapterPos), TextManager.Lang.MAX).ToUpper();
+                    string cash = text.GetTextString("TXT_CURRENCY_NAME_" + (chapterPos + 1), TextManager.Lang.MAX).ToUpper();
                     string getnameOfGenerator = text.GetTextString(key.ToString(), TextManager.Lang.MAX);
                     string contentString = text.GetTextString("TXT_NOTI_GENERATOR", TextManager.Lang.MAX).Replace("[nameOfGenerator]", getnameOfGenerator).Replace("[nameOfCurrency]", cash);
 
@@ -95,7 +95,7 @@ public class CNotification
             else if (genTypeLongestCollected > 0)
             {
                 double deltaTime = collectionDictionary[genTypeLongestCollected].NextCollectTime.Subtract(timeNow.ToUniversalTime()).TotalSeconds;
-                string cash = text.GetTextString("TXT_CURRENCY_NAME_" + (chapterPos), TextManager.Lang.MAX).ToUpper();
+                string cash = text.GetTextString("TXT_CURRENCY_NAME_" + (chapterPos + 1), TextManager.Lang.MAX).ToUpper();
                 string nameOfGeneratorLongestCollected = text.GetTextString(genTypeLongestCollected.ToString(), TextManager.Lang.MAX);
                 string contentString = text.GetTextString("TXT_NOTI_GENERATOR", TextManager.Lang.MAX).Replace("[nameOfGenerator]",  nameOfGeneratorLongestCollected).Replace("[nameOfCurrency]", cash);
 
@@ -120,7 +120,7 @@ public class CNotification
 
         string dailyReWardString = text.GetTextString("TXT_NOTI_DAILYREWARD", TextManager.Lang.MAX);
 
-        if (timeNow.Hour > 7)
+        if (timeNow.Hour >= 7)
         {
             DateTime dateTimeConverted = new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 7, 0, 0).AddDays(1);
             double deltaTime = (dateTimeConverted - timeNow).TotalSeconds;
