@@ -490,7 +490,7 @@ public class CPlayerChapter
         foreach (int upgradeId in upgradeItem)
         {
             UpgradeItemInfo itemInfo;
-            if (upgrades.TryGetValue(upgradeId, out itemInfo) && itemInfo.Id == id && itemInfo.UpgradeType == upgradeType)
+            if (upgrades.TryGetValue(upgradeId, out itemInfo) && itemInfo.ChapterId == id && itemInfo.UpgradeType == upgradeType)
             {
                 if (upgradeType == UpgradeItemInfo.Type.CurrencyBoost)
                 {
