@@ -72,6 +72,10 @@ public class CBottomItemList : MonoBehaviour {
 			case CBottomItem.Screen.Home:
 				break;
 			case CBottomItem.Screen.Shop:
+				UiShop shopScreen = CCanvas.instance.shop;
+				if (shopScreen != null) {
+					shopScreen.SetActive (false);
+				}
 				break;
 			case CBottomItem.Screen.Moderators:
 				UiModerators moderators = CCanvas.instance.menuModerators;
