@@ -150,6 +150,7 @@ public static class Scenes
         wb.chaptersScale3 = Each(wb.grpChapters3, g => Add<Text>(g, "Scale"));
         wb.watchAdsButton.gameObject.AddComponent<Image>();
         Add<TextMeshProUGUI>(wb.cashPayButton.gameObject, "Price");
+        canvas.resetMainScreen.btnReset.gameObject.AddComponent<Image>();
 
         UiModerators mods = canvas.menuModerators;
         foreach (UiModeratorItem item in new[] { mods.topItemPrefab, mods.itemPrefab })
