@@ -42,6 +42,7 @@ public class CUiResetPopupWithAds :CPopup
 		TextManager textMan = config.GetTextManager();
 
 		CPlayerData pData = CPlayerController.instance.PlayerData;
+		currentBuffPercent = 1;
 		
 		string contentStr = textMan.GetTextString("TXT_RESET_TITLE_2",TextManager.Lang.MAX).Replace("[Currency_Name_2]",textMan.GetTextString("TXT_CURRENCY_NAME_"+(chapterId+1),TextManager.Lang.MAX));
 		title.text = contentStr;
