@@ -163,7 +163,7 @@ public class CDebugSetting : CPopup {
 		if(sCash > 0) {
 				playerData.Cash += (uint)sCash;
 		} else {
-			playerData.Cash -= (uint)sCash;
+			playerData.Cash -= (uint)-sCash;
 		}
 		CCanvas.instance.topMenu.UpdateDisplayInfo(playerData);
 	}
