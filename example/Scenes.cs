@@ -45,6 +45,7 @@ public static class Scenes
             list.offsetTop = 10; list.itemsGap = 10; list.offsetBottom = 10;
             list.gameObject.AddComponent<ScrollRect>();
             ((RectTransform)list.transform).sizeDelta = new Vector2(750, 1100);
+            list.transform.localPosition = new Vector3(0, -275, 0); // IsOverlapping then sees the first four rows
             canvas.listMiniGenerator[c - 1] = list;
         }
         canvas.chapterB = canvas.listMiniGenerator[0];
@@ -71,6 +72,7 @@ public static class Scenes
         canvas.chapterB = null;
 
         foreach (UiMiniGeneratorsList list in canvas.listMiniGenerator) BuildGeneratorTemplates(list);
+        Add<Text>(canvas.topMenu.numPost.gameObject, "Label");
         BuildPopups(canvas);
         canvas.achievementNotify.gameObject.AddComponent<Animator>().runtimeAnimatorController.AddState("anim_achievement_show", 2f, "DisableObject").isDefault = true;
         canvas.achievementNotify.gameObject.SetActive(false);
@@ -102,6 +104,7 @@ public static class Scenes
     static void BuildGeneratorTemplates(UiMiniGeneratorsList list)
     {
         CGenerator full = list.normalFullGeneratorPrefab;
+        list.container.anchoredPosition = new Vector2(0, 550); // the content's top at the list's top
         CLockedGenerator locked = list.lockedMiniGeneratorPrefab;
         foreach (CGenerator g in new CGenerator[] { full, locked })
         {
@@ -196,13 +199,13 @@ public static class Scenes
         for (int i = 0; i < 5; i++)
         {
             var room = Child(parent, "Room" + (chapter * 100 + i + 1));
-            room.AddComponent<CRoomItem>();
+            room.AddComponent<CRoomItem>().upDownMinMax = new Vector2(0, 10);
             Add<Camera>(Child(room, "CameraRoot"), "CameraRoom").targetTexture = new RenderTexture(256, 256, 24);
             Child(room, "Scenery");
             var cat = Add<CCat>(Child(room, "Cats"), "Cat");
             cat.catAnimator = cat.gameObject.AddComponent<Animator>();
             cat.breakTime = 2f;
-            cat.pathsTransform = Child(cat.gameObject, "Paths").transform;
+            cat.pathsTransform = Child(cat.transform.parent.gameObject, "Paths").transform;
             for (int p = 0; p < 2; p++)
             {
                 var path = Add<CCatPath>(cat.pathsTransform.gameObject, "Path" + p);
