@@ -178,6 +178,10 @@ public static class Scenes
 
         CDebugSetting debug = canvas.debugSetting;
         foreach (Dropdown d in new[] { debug.skipC2GenId, debug.skipC4GenId }) d.AddOptions(new List<string> { "1", "2", "3", "4", "5" });
+
+        canvas.popupAdsReward.remainTime.textID = "TXT_ADS_POPUP1_REMAIN";
+        canvas.popupAdsBoost.remainTime.textID = "TXT_ADS_POPUP2_REMAIN";
+        canvas.popupAdsBoost.boostDetail.textID = "TXT_ADS_POPUP2_DETAIL";
     }
 
     /// <summary>One room per generator of chapters 1 and 2: camera (with its render texture), scene, walking cat, big cat.</summary>

@@ -754,11 +754,6 @@ public class CPlayerData
         if (itemInfo == null)
             return false;
 
-        if (itemInfo.Is1TimePurchase && !Check1TimePurchaseItemBought(itemInfo.Id))
-        {
-            this.oneTimePurchaseItems.Add(itemInfo.Id, true);
-        }
-
         if (itemInfo.ChapterId != 0 && this.GetChapter(itemInfo.ChapterId) == null)
             return false;
 
@@ -814,6 +809,11 @@ public class CPlayerData
                 break;
             default:
                 break;
+        }
+
+        if (result && itemInfo.Is1TimePurchase && !Check1TimePurchaseItemBought(itemInfo.Id))
+        {
+            this.oneTimePurchaseItems.Add(itemInfo.Id, true);
         }
 
         CPlayerController.instance.Save(true);
@@ -877,6 +877,8 @@ public class CPlayerData
     public void BuyIAPSuccess(ShopItemInfo item)
     {
         this.Cash += (uint)item.Amount;
+        if (item.Is1TimePurchase)
+            this.oneTimePurchaseItems[item.Id] = true;
         CCanvas.instance.topMenu.UpdateDisplayInfo(this, false);
 
         if (item.Id == 1) // first package iap
