@@ -107,11 +107,14 @@ namespace UnityEngine
         {
             get
             {
+                if (cached && cached.gameObject.activeInHierarchy && cached.gameObject.tag == "MainCamera") return cached;
+                cached = null;
                 foreach (GameObject g in Engine.Live())
-                    if (g.activeInHierarchy && g.tag == "MainCamera" && g.GetComponent<Camera>() != null) return g.GetComponent<Camera>();
+                    if (g.tag == "MainCamera" && g.activeInHierarchy && g.GetComponent<Camera>() != null) return cached = g.GetComponent<Camera>();
                 return null;
             }
         }
+        static Camera cached;
         public Vector3 WorldToScreenPoint(Vector3 position) { return position; }
     }
 
