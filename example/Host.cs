@@ -2,6 +2,7 @@
 // frame loop and gives each start a fresh process state, so tests start the game the same way.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -52,7 +53,9 @@ public static class Host
         return condition();
     }
 
-    /// <summary>The game's singletons and static lists belong to one run of the app: clear them.</summary>
+    static readonly Dictionary<FieldInfo, object> firstValues = new Dictionary<FieldInfo, object>();
+
+    /// <summary>The game's singletons and static lists belong to one run of the app: clear them (values: back to the first run's).</summary>
     static void ResetStatics()
     {
         foreach (Type t in typeof(SystemController).Assembly.GetTypes())
@@ -62,6 +65,7 @@ public static class Host
                 object v = f.GetValue(null);
                 if (v is UnityEngine.Object) f.SetValue(null, null);
                 else if (v is IList list && !(v is Array)) list.Clear();
+                else if (f.FieldType.IsValueType && !f.IsInitOnly && !firstValues.TryAdd(f, v)) f.SetValue(null, firstValues[f]);
             }
     }
 }
