@@ -92,8 +92,8 @@ public class CPopupTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     /// <summary>
     /// Does nothing while any popup is open. A waiting step moves on only when the game allows it:
     /// generator 101's buy button becomes interactable, generator 102's does, or the first
-    /// moderator becomes affordable. ShowClickCloseButton always moves on to
-    /// ShowHintHireMoreManager.
+    /// moderator becomes affordable. WaitForResetable ends the tutorial once the chapter can be
+    /// reset. ShowClickCloseButton always moves on to ShowHintHireMoreManager.
     /// </summary>
     public void UpdateTutorial() {
         if (SystemController.listPopup.Count > 0)
@@ -116,6 +116,7 @@ public class CPopupTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHand
                 break;
             case StepTutorial.WaitForResetable:
                 if (CheckResetable()) {
+                    ShowStep(StepTutorial.Ended);
                 }
                 break;
             case StepTutorial.ShowClickCloseButton:
@@ -262,6 +263,7 @@ public class CPopupTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     public bool CheckHireable() {
         CPlayerData player = CPlayerController.instance.PlayerData;
         ScottGarland.BigInteger crrMoney = player.GetMoney(CCanvas.instance.chapterId);
+        CCanvas.instance.menuModerators.Initialize();
         ScottGarland.BigInteger costManager = CCanvas.instance.menuModerators.GetItemByIndex(0).GetCost();
         return costManager <= crrMoney;
     }
