@@ -20,6 +20,7 @@ public static class Host
         ResetStatics();
         Directory.CreateDirectory(dataPath);
         Application.persistentDataPath = dataPath;
+        Directory.CreateDirectory(Application.dataPath + "/../Assets/Resources/Thumbnails"); // the Unity project's thumbnail folder (CRoomCapture)
         Engine.SceneBuilders["loading"] = Scenes.BuildLoading;
         Engine.SceneBuilders["scene1"] = Scenes.BuildMain;
         Engine.LoadScene("loading");

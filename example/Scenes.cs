@@ -111,7 +111,7 @@ public static class Scenes
             foreach (var t in new Component[] { g.title, g.content, g.generatorName }) t.gameObject.AddComponent<CDynamicText>();
             g.buyPostFlying.SetActive(false);
             g.buyPostAnim.gameObject.AddComponent<CFlyingText>();
-            g.buyPostAnim.transform.SetParent(g.buyPostFlying.transform, false);
+            g.buyPostFlying.transform.SetParent(g.buyPostAnim.transform, false);
             Add<TextMeshProUGUI>(g.buyPostFlying, "FlyingText");
             g.buyPostAnim.runtimeAnimatorController.AddState("anim_flying_text", 1f, "EndFlying");
             g.bestRevIcon.SetActive(false);
