@@ -20,7 +20,8 @@ public static class Host
         ResetStatics();
         Directory.CreateDirectory(dataPath);
         Application.persistentDataPath = dataPath;
-        Directory.CreateDirectory(Application.dataPath + "/../Assets/Resources/Thumbnails"); // the Unity project's thumbnail folder (CRoomCapture)
+        Application.dataPath = Path.Combine(dataPath, "Assets");
+        Directory.CreateDirectory(Path.Combine(Application.dataPath, "Resources", "Thumbnails")); // the project's folder CRoomCapture writes to
         Engine.SceneBuilders["loading"] = Scenes.BuildLoading;
         Engine.SceneBuilders["scene1"] = Scenes.BuildMain;
         Engine.LoadScene("loading");

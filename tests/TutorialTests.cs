@@ -27,6 +27,7 @@ public class TutorialTests : GameTest
             bool shown = T.gameObject.activeInHierarchy && T.group.alpha >= 1, hint = shown && !T.hintCircle.gameObject.activeSelf;
             if (s == StepTutorial.ShowClickBAR3 || s.ToString().StartsWith("Wait"))
                 Data.GetChapter(1).Money += s == StepTutorial.WaitForResetable ? 100000 : 20;
+            if (s == StepTutorial.ShowClickManagerIcon) System.Threading.Thread.Sleep(1600); // the bottom menu's click cooldown
             if (shown) Tap();
             Host.Run(Host.FrameTime);
             Host.RunUntil(() => T.curStep != s || hint && T.nextArrow.gameObject.activeSelf, 1.5f);

@@ -46,7 +46,7 @@ namespace UnityEngine
     public static class Application
     {
         public static string persistentDataPath { get; set; } = Directory.GetCurrentDirectory();
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
+        public static string dataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Assets");
         public static string productName { get; set; } = "Game";
         public static string identifier { get; set; } = "com.example.game";
         public static string version { get; set; } = "1.0";
