@@ -80,6 +80,7 @@ public static class Scenes
 
         var capture = new GameObject("RoomCapture").AddComponent<CRoomCapture>();
         capture.contentList = canvas.listMiniGenerator[0].container;
+        capture.gameObject.SetActive(false); // a developer's tool: Escape would capture every room, locked ones too
 
         BuildRooms();
 

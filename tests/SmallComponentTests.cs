@@ -63,6 +63,7 @@ public class SmallComponentTests : GameTest
         foreach (string f in Directory.GetFiles(dir)) File.Delete(f);
         Data.GetChapter(1).Money += 1000000;
         foreach (int id in new[] { 101, 102, 103, 104, 105 }) ((CLockedGenerator)CCanvas.instance.GetGeneratorById(id)).UnlockClicked();
+        Engine.Roots().Find(g => g.name == "RoomCapture").SetActive(true);
         Host.Run(0.1f);
         Input.PressKey(KeyCode.Escape);
         Host.Run(0.1f);
