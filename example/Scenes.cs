@@ -181,9 +181,6 @@ public static class Scenes
         CPopupChapter chapters = canvas.popupChapter;
         foreach (GameObject entry in Children(chapters.content, "Chapter", 2)) new GameObject("Selected").transform.SetParent(entry.transform, false);
 
-        CDebugSetting debug = canvas.debugSetting;
-        foreach (Dropdown d in new[] { debug.skipC2GenId, debug.skipC4GenId }) d.AddOptions(new List<string> { "1", "2", "3", "4", "5" });
-
         canvas.popupAdsReward.remainTime.textID = "TXT_ADS_POPUP1_REMAIN";
         canvas.popupAdsBoost.remainTime.textID = "TXT_ADS_POPUP2_REMAIN";
         canvas.popupAdsBoost.boostDetail.textID = "TXT_ADS_POPUP2_DETAIL";

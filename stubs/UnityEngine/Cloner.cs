@@ -35,7 +35,7 @@ namespace UnityEngine
             {
                 var copy = new GameObject(g == root ? g.name + "(Clone)" : g.name, false)
                 {
-                    activeSelfFlag = g.activeSelfFlag, tag = g.tag, layer = g.layer
+                    activeSelfFlag = g.activeSelfFlag, tag = g.tag
                 };
                 map[g] = copy;
                 map[g.transform] = copy.transform;

@@ -1,5 +1,5 @@
 // Stand-in for Unity's MonoBehaviour: coroutines (yield null, WaitForSeconds, nested enumerators),
-// Invoke/CancelInvoke and the script messages the engine loop sends (see Engine).
+// Invoke and the script messages the engine loop sends (see Engine).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -41,15 +41,8 @@ namespace UnityEngine
             return co;
         }
 
-        public void StopCoroutine(Coroutine routine) { if (routine != null) { routine.done = true; routines.Remove(routine); } }
-        public void StopCoroutine(IEnumerator routine) { routines.RemoveAll(c => c.stack.Contains(routine)); }
         public void StopAllCoroutines() { foreach (Coroutine c in routines) c.done = true; routines.Clear(); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time); }
-        public void CancelInvoke() { Engine.CancelInvoke(this, null); }
-        public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
-        public bool IsInvoking(string methodName) { return Engine.IsInvoking(this, methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

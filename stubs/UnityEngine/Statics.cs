@@ -13,17 +13,14 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return deltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float fixedTime { get; internal set; }
         public static float realtimeSinceStartup { get { return time; } }
-        public static float timeScale { get; set; } = 1f;
-        public static int frameCount { get; private set; }
-        internal static void Advance(float dt) { deltaTime = dt; time += dt; frameCount++; }
-        internal static void Reset() { time = 0; deltaTime = 0; fixedTime = 0; frameCount = 0; }
+        internal static void Advance(float dt) { deltaTime = dt; time += dt; }
+        internal static void Reset() { time = 0; deltaTime = 0; fixedTime = 0; }
     }
 
-    public enum KeyCode { None = 0, Return = 13, Escape = 27, Space = 32, KeypadEnter = 271 }
+    public enum KeyCode { None = 0, Escape = 27 }
 
     public static class Input
     {
@@ -31,7 +28,6 @@ namespace UnityEngine
         /// <summary>The host releases a key: GetKeyUp answers true for it during the next frame.</summary>
         public static void PressKey(KeyCode key) { keysUp.Add(key); }
         public static bool GetKeyUp(KeyCode key) { return keysUp.Contains(key); }
-        public static bool GetKeyDown(KeyCode key) { return keysUp.Contains(key); }
         public static Vector3 acceleration { get { return Vector3.zero; } }
         internal static void EndFrame() { keysUp.Clear(); }
         internal static void Reset() { keysUp.Clear(); }
@@ -79,7 +75,6 @@ namespace UnityEngine
         public static void Log(object message) { Write("", message); }
         public static void LogWarning(object message) { Write("Warning: ", message); }
         public static void LogError(object message) { Write("Error: ", message); }
-        public static void LogException(Exception e) { Engine.LogException(e); }
         static void Write(string level, object message)
         {
             string line = level + message;

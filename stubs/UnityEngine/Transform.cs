@@ -21,8 +21,6 @@ namespace UnityEngine
         public Transform root { get { Transform t = this; while (t.parentTransform != null) t = t.parentTransform; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-        public void SetAsLastSibling() { if (parentTransform != null) { parentTransform.children.Remove(this); parentTransform.children.Add(this); } }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
@@ -53,12 +51,6 @@ namespace UnityEngine
             return list;
         }
 
-        public Transform Find(string n)
-        {
-            foreach (Transform c in children) if (c.name == n) return c;
-            return null;
-        }
-
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Vector3 position
         {
@@ -67,15 +59,6 @@ namespace UnityEngine
         }
         public Vector3 localScale { get { return scale; } set { scale = value; } }
         public Vector3 eulerAngles { get { return euler; } set { euler = value; } }
-        public Vector3 localEulerAngles { get { return euler; } set { euler = value; } }
-        public Vector3 forward
-        {
-            get
-            {
-                float yaw = euler.y * Mathf.Deg2Rad, pitch = euler.x * Mathf.Deg2Rad;
-                return new Vector3(Mathf.Sin(yaw) * Mathf.Cos(pitch), -Mathf.Sin(pitch), Mathf.Cos(yaw) * Mathf.Cos(pitch));
-            }
-        }
 
         /// <summary>Turns the object so that its forward axis points at the target.</summary>
         public void LookAt(Vector3 target)
@@ -109,7 +92,7 @@ namespace UnityEngine
     public sealed class RectTransform : Transform
     {
         internal Vector2 size = new Vector2(100, 100);
-        public Vector2 anchorMin, anchorMax, pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition { get { return localPos; } set { localPos = new Vector3(value.x, value.y, localPos.z); } }
         public Vector3 anchoredPosition3D { get { return localPos; } set { localPos = value; } }

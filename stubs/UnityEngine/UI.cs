@@ -23,14 +23,12 @@ namespace UnityEngine.Events
             }
         }
         public void RemoveAllListeners() { listeners.Clear(); }
-        public int GetListenerCount() { return listeners.Count; }
     }
 
     [Serializable]
     public class UnityEvent : UnityEventBase
     {
         public void AddListener(UnityAction call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction call) { listeners.Remove(call); }
         public void Invoke() { Run(); }
     }
 
@@ -38,7 +36,6 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { listeners.Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners.Remove(call); }
         public void Invoke(T0 arg0) { Run(arg0); }
     }
 }
@@ -53,7 +50,6 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
         public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -91,8 +87,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
     }
 
     [Serializable]
@@ -108,7 +102,6 @@ namespace UnityEngine.UI
     public class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         public RectTransform rectTransform { get { return (RectTransform)transform; } }
     }
 
@@ -116,11 +109,9 @@ namespace UnityEngine.UI
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
         float fill = 1f;
         public Sprite sprite;
         public Sprite overrideSprite;
-        public Type type;
         public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 
@@ -132,9 +123,7 @@ namespace UnityEngine.UI
     public class Text : MaskableGraphic
     {
         string content = "";
-        public Font font;
         public int fontSize = 14;
-        public TextAnchor alignment;
         public virtual string text { get { return content; } set { content = value ?? ""; } }
         /// <summary>Width of the text at about half the font size a character, as nothing is laid out here.</summary>
         public float preferredWidth { get { return content.Length * fontSize * 0.5f; } }
@@ -143,8 +132,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
-        public Image image { get { return targetGraphic as Image ?? GetComponent<Image>(); } }
         public bool IsInteractable() { return interactable; }
     }
 
@@ -164,24 +151,20 @@ namespace UnityEngine.UI
     {
         public enum LineType { SingleLine, MultiLineSubmit, MultiLineNewline }
         public delegate char OnValidateInput(string text, int charIndex, char addedChar);
-        [Serializable] public class SubmitEvent : UnityEvent<string> { }
-        [Serializable] public class OnChangeEvent : UnityEvent<string> { }
 
         string content = "";
         public LineType lineType;
         public OnValidateInput onValidateInput;
-        public SubmitEvent onEndEdit = new SubmitEvent();
-        public OnChangeEvent onValueChanged = new OnChangeEvent();
-        public string text { get { return content; } set { content = value ?? ""; onValueChanged.Invoke(content); } }
+        public string text { get { return content; } set { content = value ?? ""; } }
 
-        /// <summary>A typed character: it passes onValidateInput, and '\0' from it drops the character.
-        /// (Unity's Append is protected; the stand-in lets the host type.)</summary>
+        /// <summary>A typed character: it passes onValidateInput, and '\0' from it drops the character; a
+        /// single-line field takes no new line. (Unity's Append is protected; the stand-in lets the host type.)</summary>
         public void Append(char input)
         {
             if (!IsActive() || !IsInteractable()) return;
             if (onValidateInput != null) input = onValidateInput(content, content.Length, input);
             if (input == '\0') return;
-            if (input == '\n' && lineType != LineType.MultiLineNewline) { onEndEdit.Invoke(content); return; }
+            if (input == '\n' && lineType != LineType.MultiLineNewline) return;
             text = content + input;
         }
     }
@@ -189,27 +172,11 @@ namespace UnityEngine.UI
     public class ScrollRect : UIBehaviour
     {
         public bool vertical = true;
-        public bool horizontal = true;
-        public RectTransform content;
-        public Vector2 normalizedPosition;
     }
 
-    public class Dropdown : Selectable
-    {
-        [Serializable] public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
-        [Serializable] public class DropdownEvent : UnityEvent<int> { }
-        int current;
-        public List<OptionData> options = new List<OptionData>();
-        public DropdownEvent onValueChanged = new DropdownEvent();
-        public int value { get { return current; } set { current = value; onValueChanged.Invoke(value); } }
-        public void AddOptions(List<string> list) { foreach (string s in list) options.Add(new OptionData(s)); }
-        public void ClearOptions() { options.Clear(); }
-    }
+    public class Dropdown : Selectable { }
 
-    public abstract class BaseMeshEffect : UIBehaviour
-    {
-        public Graphic graphic { get { return GetComponent<Graphic>(); } }
-    }
+    public abstract class BaseMeshEffect : UIBehaviour { }
 
     public class Shadow : BaseMeshEffect
     {
