@@ -195,6 +195,9 @@ public class CCanvas : MonoBehaviour{
                     chapterB.SetX(_chapBx);
                     Rearrange(chapterB.chapterId);
                 }
+            }else{
+                SelectChapter(chapterB.chapterId);
+                isSwitchingChapter = false;
             }
         }
 

@@ -201,19 +201,18 @@ public class CGenerator : MonoBehaviour {
 
         CPlayerGenerator gen = playerData.GetGeneratorData(chapterId, id);
         
-        if(gen.CollectDuration > MIN_COLLECT || !gen.IsAutoTap())
-        {
-            heartProgressBar.fillAmount = percent;
-        }else
-        {
-            heartProgressBar.fillAmount = 1;
-        }
-        
         
 
       
         if (gen != null)
         {
+            if(gen.CollectDuration > MIN_COLLECT || !gen.IsAutoTap())
+            {
+                heartProgressBar.fillAmount = percent;
+            }else
+            {
+                heartProgressBar.fillAmount = 1;
+            }
             uint vCollectDuration = gen.CollectDuration;
 
             double vRemain = percent > 0 ? (1 - percent) * vCollectDuration : 0;

@@ -120,6 +120,8 @@ public class CPopupAdsBoost : CPopup
                 text.text = text.text.Replace("[n]", curInfo.num.ToString());
 
             };
+            remainTime.UpdateText();
+            boostDetail.UpdateText();
         }
     }
 }

@@ -71,6 +71,7 @@ public class CPopupAdsReward : CPopup
                     Text remainTimeText = remainTime.GetComponent<Text>();
                     remainTimeText.text = remainTimeText.text.Replace("[n]", curInfo.duration.ToString());
                 };
+                remainTime.UpdateText();
             }
         }
     }

@@ -210,7 +210,7 @@ public class CPopupSetting : CPopup
         ConfigurationManager configManager = SystemController.instance.ConfigManager;
         if (configManager != null && playerSetting != null)
         {
-            // Same flip-then-redraw pattern; the stored notification flag is the only effect.
+            // Same flip-then-redraw pattern; the stored flag decides whether a pause schedules notifications.
             playerSetting.IsNotifyOn = !playerSetting.IsNotifyOn;
             CDynamicText dynamicText = NotifyText.GetComponent<CDynamicText>();
             if (playerSetting.IsNotifyOn)

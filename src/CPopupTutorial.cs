@@ -44,6 +44,7 @@ public class CPopupTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHand
 
     private void Start() {
         halfScreen = new Vector3(750f / 2, 1334f / 2, 0);
+        curStep = (StepTutorial)CPlayerController.instance.PlayerData.tutorStep;
     }
 
     /// <summary>

@@ -137,7 +137,8 @@ public class SystemController : MonoBehaviour
             CPlayerController.instance.SaveGDSetting();
 
             List<TimeContent> listTimeToPush = new List<TimeContent>();
-            notificationManager.PushAllNotification(ref listTimeToPush);
+            if (CPlayerController.instance.PlayerSetting.IsNotifyOn)
+                notificationManager.PushAllNotification(ref listTimeToPush);
 
             // The logged value is the time from the last focus gain up to this pause.
             TimeSpan offTime = DateTime.Now - sessionStartTime;

@@ -16,6 +16,10 @@ public class AdsRewardTests : GameTest
         Assert.InRange(Data.Cash, 5u, 10u);
         Assert.False(CCanvas.instance.popupAdsReward.gameObject.activeInHierarchy);
         Host.Run(0.5f);
+        Data.curAdsBoostID = 8 - boostId; // the other boost first: the second opening shows its own text
+        CCanvas.instance.topMenu.AdsClicked();
+        Host.Run(0.1f);
+        CCanvas.instance.popupAdsBoost.CloseClicked();
         Data.curAdsBoostID = boostId;
         CCanvas.instance.topMenu.AdsClicked();
         Host.Run(0.1f);

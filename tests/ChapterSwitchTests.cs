@@ -45,6 +45,8 @@ public class ChapterSwitchTests : GameTest
         Host.Run(0.5f);
         AssertShows(1, "10");
         popup.CloseClickHandler();
+        Swipe(1, 300); // nothing before chapter 1: the list stays, later swipes still switch
+        AssertShows(1, "10");
         Swipe(1, -300);
         AssertShows(2, "7,010");
         Swipe(2, 300);

@@ -44,5 +44,7 @@ public class GmToolTests : GameTest
         Assert.Null(Data.GetChapter(4));
         Assert.Equal("10", Data.GetMoney(1).ToString());
         Assert.Equal(0u, Data.Cash);
+        Host.Run(0.2f); // the old room views, until they go, find no generator data
+        Assert.Empty(Engine.Exceptions);
     }
 }

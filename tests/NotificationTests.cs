@@ -27,6 +27,9 @@ public class NotificationTests : GameTest
         Assert.All(NotificationManager.Notifications, n => Assert.True(n.Delay > TimeSpan.Zero));
         Engine.ApplicationFocus(true);
         Assert.Empty(NotificationManager.Notifications);
+        CCanvas.instance.popUpSetting.NotifyClicked();
+        Engine.ApplicationPause(true);
+        Assert.Empty(NotificationManager.Notifications);
     }
 
     static DateTime At(int day, int hour, int minute = 0) { return new DateTime(2026, 1, day, hour, minute, 0); }

@@ -45,6 +45,10 @@ public class TutorialTests : GameTest
         Assert.True(Data.GetGeneratorData(1, 101).IsAutoTap());
         Assert.Equal((int)StepTutorial.Ended, Data.tutorStep);
         Assert.False(T.gameObject.activeInHierarchy);
+        StartGame(); // a finished tutorial leaves the menus shown after a restart
+        Host.Run(1f);
+        Assert.All(CCanvas.instance.bottomMenu.items, i => Assert.True(i.gameObject.activeSelf));
+        Assert.True(CCanvas.instance.topMenu.numPost.gameObject.activeSelf);
         Assert.Empty(Engine.Exceptions);
     }
 
