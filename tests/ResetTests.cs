@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Threading;
 using ScottGarland;
+using UnityEngine;
 using Xunit;
 
 public class ResetTests : GameTest
@@ -37,6 +38,14 @@ public class ResetTests : GameTest
         Assert.Equal("10", Data.GetMoney(1).ToString());
         Assert.Empty(Data.GetChapter(1).Generators);
         Assert.Equal("20", Data.GetMoney(2).ToString());
+        for (int i = 0; i < 2; i++) // the item stayed on: the first tap turns it off, the second opens the screen again
+        {
+            Thread.Sleep(1600);
+            CCanvas.instance.bottomMenu.items[(int)UiBottomMenuItem.Item.Reset].OnClicked();
+            Host.Run(0.5f);
+        }
+        Assert.True(main.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
         Data.UnlockGenerator(1, 101);
         Assert.Equal("100", Data.GetChapter(1).GetMoneyInLoop(101).ToString()); // 5 x chapter 2 money x buff 1
     }

@@ -1,8 +1,8 @@
 // Stand-in for Unity's Animator and its controller: Play(state) enters a state on the next
-// animator update; StateMachineBehaviours attached to the state get OnStateEnter, OnStateUpdate
-// and OnStateExit; a state's clip has a length (zero unless the host sets one) and may carry an
-// end-of-clip event, a method name sent with SendMessage when the clip ends. Bool and trigger
-// parameters are kept. Nothing is drawn.
+// animator update (on an inactive object it does nothing, as in Unity); StateMachineBehaviours
+// attached to the state get OnStateEnter, OnStateUpdate and OnStateExit; a state's clip has a
+// length (zero unless the host sets one) and may carry an end-of-clip event, a method name sent
+// with SendMessage when the clip ends. Bool and trigger parameters are kept. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 
@@ -70,7 +70,7 @@ namespace UnityEngine
         [NonSerialized] AnimatorState current, next;
         [NonSerialized] float stateTime;
 
-        public void Play(string stateName) { next = runtimeAnimatorController.Get(stateName); }
+        public void Play(string stateName) { if (gameObject.activeInHierarchy) next = runtimeAnimatorController.Get(stateName); }
         public void Play(string stateName, int layer) { Play(stateName); }
         public void Play(string stateName, int layer, float normalizedTime) { Play(stateName); }
 
