@@ -72,7 +72,7 @@ public static class Scenes
         canvas.chapterB = null;
 
         foreach (UiMiniGeneratorsList list in canvas.listMiniGenerator) BuildGeneratorTemplates(list);
-        Add<Text>(canvas.topMenu.numPost.gameObject, "Label");
+        Add<Text>(canvas.topMenu.numPost.gameObject, "Label").text = "Post 1";
         BuildPopups(canvas);
         canvas.achievementNotify.gameObject.AddComponent<Animator>().runtimeAnimatorController.AddState("anim_achievement_show", 2f, "DisableObject").isDefault = true;
         canvas.achievementNotify.gameObject.SetActive(false);
@@ -122,8 +122,8 @@ public static class Scenes
             g.miniGameTap.iconSprites = Sprites(4);
             g.miniGameTap.gameObject.SetActive(false);
             Add<Button>(g.miniGameTap.gameObject, "TapArea").onClick.AddListener(g.miniGameTap.Tap);
-            g.btnCollectMoney.onClick.AddListener(() => g.CollectMoneyClicked());
         }
+        full.btnCollectMoney.onClick.AddListener(() => full.CollectMoneyClicked());
         full.btnBuyPost.onClick.AddListener(full.BuyPostClicked);
         locked.btnBuyPost.onClick.AddListener(locked.UnlockClicked);
         full.btnCollectMoney.transform.localPosition = new Vector3(-250, 0, 0);
@@ -158,7 +158,10 @@ public static class Scenes
 
         UiModerators mods = canvas.menuModerators;
         foreach (UiModeratorItem item in new[] { mods.topItemPrefab, mods.itemPrefab })
+        {
             Add<Button>(item.gameObject, "BuyButton").onClick.AddListener(item.OnButtonBuyClicked);
+            item.moderatorName.gameObject.AddComponent<CDynamicText>();
+        }
         mods.btnClose.onClick.AddListener(mods.OnButtonClosedClicked);
 
         UiUpgrades up = canvas.upgradesPopup;

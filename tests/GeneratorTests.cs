@@ -23,6 +23,7 @@ public class GeneratorTests : GameTest
     public void UnlockTakesCostAndShowsFullView()
     {
         View<CLockedGenerator>(102).UnlockClicked();
+        View<CLockedGenerator>(102).btnCollectMoney.OnPointerClick(null); // a locked room has nothing to collect
         Assert.Null(Data.GetGeneratorData(1, 102));
         CGenerator gen = Unlock101();
         Assert.NotNull(Data.GetGeneratorData(1, 101));
@@ -62,6 +63,7 @@ public class GeneratorTests : GameTest
         Data.GetChapter(1).Money = 1000;
         Host.Run(0.1f);
         CTopMenu top = CCanvas.instance.topMenu;
+        Assert.Equal("Post 1", top.numPost.GetComponentInChildren<Text>().text);
         top.PostMaxClicked();
         Assert.Equal("Post 10", top.numPost.GetComponentInChildren<Text>().text);
         AudioSource.Played.Clear();

@@ -37,6 +37,7 @@ public class MenuTests : GameTest
         var mods = C.menuModerators;
         Assert.True(mods.gameObject.activeSelf);
         Assert.Equal(new[] { 1, 2, 3, 4 }, mods.itemsContainer.GetComponentsInChildren<UiModeratorItem>().Select(r => r.id).OrderBy(i => i));
+        Assert.Equal("Tom the Tapper", Row<UiModeratorItem>(mods.itemsContainer, r => r.id == 1).moderatorName.text);
 
         var money = Ch(1).Money;
         Row<UiModeratorItem>(mods.itemsContainer, r => r.id == 1).OnButtonBuyClicked();
