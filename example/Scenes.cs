@@ -198,8 +198,8 @@ public static class Scenes
 
     static GameObject[] Rooms(GameObject parent, int chapter)
     {
-        var rooms = new GameObject[5];
-        for (int i = 0; i < 5; i++)
+        var rooms = new GameObject[10];
+        for (int i = 0; i < 10; i++)
         {
             var room = Child(parent, "Room" + (chapter * 100 + i + 1));
             room.AddComponent<CRoomItem>().upDownMinMax = new Vector2(0, 10);

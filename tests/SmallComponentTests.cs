@@ -61,13 +61,13 @@ public class SmallComponentTests : GameTest
     {
         string dir = Application.dataPath + "/../Assets/Resources/Thumbnails/";
         foreach (string f in Directory.GetFiles(dir)) File.Delete(f);
-        Data.GetChapter(1).Money += 1000000;
-        foreach (int id in new[] { 101, 102, 103, 104, 105 }) ((CLockedGenerator)CCanvas.instance.GetGeneratorById(id)).UnlockClicked();
+        Data.GetChapter(1).Money += 1000000000;
+        for (int id = 101; id <= 110; id++) ((CLockedGenerator)CCanvas.instance.GetGeneratorById(id)).UnlockClicked();
         Engine.Roots().Find(g => g.name == "RoomCapture").SetActive(true);
         Host.Run(0.1f);
         Input.PressKey(KeyCode.Escape);
         Host.Run(0.1f);
-        for (int id = 101; id <= 105; id++)
+        for (int id = 101; id <= 110; id++)
             Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(dir + "Room" + id + ".png").Take(4));
         Assert.Empty(Engine.Exceptions);
     }
