@@ -108,6 +108,9 @@ public class MenuTests : GameTest
         var row = Row<UiPostAchievementItem>(items, r => r.GenId == 101);
         Assert.Equal("10/10", row.goal.text);
         Assert.Equal("0/10", Row<UiPostAchievementItem>(items, r => r.GenId == 102).goal.text);
+        Assert.Equal(Enumerable.Range(101, 10), items.GetComponentsInChildren<UiPostAchievementItem>().Select(r => r.GenId));
+        var last = Row<UiPostAchievementItem>(items, r => r.GenId == 110);
+        Assert.Equal("Royal Cushion 0/10 Profit x2", last.title.text + " " + last.goal.text + " " + last.desc.text);
 
         var rev = Ch(1).Generators[101].MoneyInLoop;
         row.AchievementReceived();
