@@ -97,6 +97,18 @@ public class MenuTests : GameTest
         Row<UiUpgradeItem>(up.tab3ItemsContainer, r => r.Id == 7).OnButtonBuyClicked();
         Assert.Equal(rev * 2, Ch(1).Generators[101].MoneyInLoop);
         Assert.Equal(80u, Data.Cash);
+
+        Ch(1).Money = 1000000000;
+        for (int g = 102; g <= 110; g++) Assert.True(Data.UnlockGenerator(1, g));
+        up.OnButtonCloseClicked();
+        Host.Run(0.2f);
+        Open(UiBottomMenuItem.Item.Upgrades);
+        up.EnableTab1();
+        rev = Ch(1).Generators[101].MoneyInLoop;
+        var rev106 = Ch(1).Generators[106].MoneyInLoop;
+        Row<UiUpgradeItem>(up.tab1ItemsContainer, r => r.Id == 16).OnButtonBuyClicked();
+        Assert.Equal(rev * 2, Ch(1).Generators[101].MoneyInLoop);
+        Assert.Equal(rev106 * 2, Ch(1).Generators[106].MoneyInLoop);
     }
 
     [Fact]
