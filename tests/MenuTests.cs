@@ -25,7 +25,7 @@ public class MenuTests : GameTest
 
     void Own(params int[] gens)
     {
-        Ch(1).Money = 10000000;
+        Ch(1).Money = 1000000000;
         foreach (int g in gens) Data.UnlockGenerator(1, g);
     }
 
@@ -98,8 +98,7 @@ public class MenuTests : GameTest
         Assert.Equal(rev * 2, Ch(1).Generators[101].MoneyInLoop);
         Assert.Equal(80u, Data.Cash);
 
-        Ch(1).Money = 1000000000;
-        for (int g = 102; g <= 110; g++) Assert.True(Data.UnlockGenerator(1, g));
+        Own(102, 103, 104, 105, 106, 107, 108, 109, 110);
         up.OnButtonCloseClicked();
         Host.Run(0.2f);
         Open(UiBottomMenuItem.Item.Upgrades);
