@@ -5,6 +5,7 @@ using UnityEngine;
 public class CAdsBoostInfo : CAdsRewardInfo
 {
     public static List<CAdsBoostInfo> listInfo = new List<CAdsBoostInfo>();
+    new protected static DateTime lastTime = DateTime.Now;
 
     public CAdsBoostInfo(string[] data = null)
         : base(null)
@@ -22,6 +23,7 @@ public class CAdsBoostInfo : CAdsRewardInfo
         if (DateTime.Now.ToShortDateString() != lastTime.ToShortDateString())
         {
             ResetAllItem();
+            lastTime = DateTime.Now;
         }
 
         CAdsBoostInfo adItem = null;
@@ -70,6 +72,15 @@ public class CAdsBoostInfo : CAdsRewardInfo
         }
 
         return null;
+    }
+
+    new public static void ResetAllItem()
+    {
+        int listCount = listInfo.Count;
+        for (int i = 0; i < listCount; i++)
+        {
+            listInfo[i].Reset();
+        }
     }
 
     public static int GetRestTotal() 

@@ -31,6 +31,7 @@ public class CAdsRewardInfo
         if(DateTime.Now.ToShortDateString() != lastTime.ToShortDateString())
         {
             ResetAllItem();
+            lastTime = DateTime.Now;
         }
 
         CAdsRewardInfo adItem = null;

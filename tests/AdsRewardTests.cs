@@ -1,4 +1,6 @@
 using System;
+using System.Linq;
+using System.Reflection;
 using Xunit;
 
 public class AdsRewardTests : GameTest
@@ -29,5 +31,23 @@ public class AdsRewardTests : GameTest
         Assert.Equal(revenue, gen.MoneyInLoop.ToString());
         Assert.Equal(collectMs, gen.CollectDuration);
         Assert.InRange((Data.nextAdsBoost - DateTime.Now).TotalHours, 0.9, 2);
+    }
+
+    [Fact]
+    public void WatchCountsOfEachListResetOnceOnANewDay()
+    {
+        const BindingFlags flags = BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.FlattenHierarchy;
+        typeof(CAdsRewardInfo).GetField("lastTime", flags).SetValue(null, DateTime.Now.AddDays(-1));
+        typeof(CAdsBoostInfo).GetField("lastTime", flags).SetValue(null, DateTime.Now.AddDays(-1));
+        for (int id = 1; id <= 5; id++) Data.listAdsNumGot[id] = 2;
+        CAdsRewardInfo.GetNextItem();
+        Assert.Equal(new[] { 0, 0, 2, 2, 2 }, Data.listAdsNumGot.Skip(1));
+        CAdsBoostInfo.GetNextItem();
+        Assert.Equal(new[] { 0, 0, 0, 0, 0 }, Data.listAdsNumGot.Skip(1));
+        Data.IncreaseAdsNumGotByID(1);
+        Data.IncreaseAdsNumGotByID(3);
+        CAdsRewardInfo.GetNextItem();
+        CAdsBoostInfo.GetNextItem();
+        Assert.Equal(new[] { 1, 0, 1, 0, 0 }, Data.listAdsNumGot.Skip(1));
     }
 }
