@@ -13,7 +13,7 @@ public class CCat : MonoBehaviour {
 	private float endPathTime;
 	public float breakTime = 5f;
 
-	private bool isActionFinished;
+	private bool isActionFinished = true;
 
 	public Animator CatAnimator {
 		get {
@@ -28,7 +28,7 @@ public class CCat : MonoBehaviour {
 	}
 
 	private void SetCatAnim (CMarker.CatAnimType animType) {
-		if (myState != animType) {
+		if (myState != animType || animType == CMarker.CatAnimType.Jump) {
 			myState = animType;
 			switch (animType) {
                 case CMarker.CatAnimType.Idle:

@@ -69,6 +69,7 @@ public class CRoomCapture : MonoBehaviour {
                 Debug.Log("ID = " + index + " -- Saved!");
                 byte[] bytes = tex.EncodeToPNG();
                 System.IO.File.WriteAllBytes(Application.dataPath + "/../Assets/Resources/Thumbnails/Room" + index + ".png", bytes);
+                Destroy(tex);
             }
             else
             {

@@ -53,7 +53,7 @@ public class CRoomItem : MonoBehaviour {
 			roomCam.transform.eulerAngles = baseRoomAngle;
 			roomCam.transform.RotateAround (Vector3.zero, Vector3.back, upDownMinMax.x + ratio * (upDownMinMax.y - upDownMinMax.x));
 			this.extraYAngle = Mathf.Lerp (0.0f, Input.acceleration.x * 10, 0.1f);
-			if (extraYAngle > Mathf.Epsilon) {
+			if (Mathf.Abs(extraYAngle) > Mathf.Epsilon) {
 				Debug.Log ("extraYAngle = " + extraYAngle);
 				roomCam.transform.Rotate (Vector3.down, this.extraYAngle);
 			}

@@ -112,16 +112,16 @@ public class CRoomManager : MonoBehaviour {
 		try{
 			switch (chapter) {
 			case 1:
-				bigCatTrans = listRoomC1 [index].transform.GetChild(3).GetComponentInChildren<Transform> ();
+				bigCatTrans = listRoomC1 [index].transform.GetChild(3).GetChild(0);
 				break;
 			case 2:
-				bigCatTrans = listRoomC2 [index].transform.GetChild(3).GetComponentInChildren<Transform> ();
+				bigCatTrans = listRoomC2 [index].transform.GetChild(3).GetChild(0);
 				break;
 			case 3:
-				bigCatTrans = listRoomC3 [index].transform.GetChild(3).GetComponentInChildren<Transform> ();
+				bigCatTrans = listRoomC3 [index].transform.GetChild(3).GetChild(0);
 				break;
 			case 4:
-				bigCatTrans = listRoomC4 [index].transform.GetChild(3).GetComponentInChildren<Transform> ();
+				bigCatTrans = listRoomC4 [index].transform.GetChild(3).GetChild(0);
 				break;
 			}
 		}catch( Exception e) {

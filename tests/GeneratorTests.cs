@@ -92,12 +92,17 @@ public class GeneratorTests : GameTest
     public void RoomsFollowGeneratorsPopupsScrollAndChapter()
     {
         CRoomManager rooms = CRoomManager.instance;
+        CCat cat = rooms.listRoomC1[0].GetComponentInChildren<CCat>(true);
+        cat.transform.position = new Vector3(3, 0, 0);
+        cat.breakTime = 600f;
         Unlock101();
         Assert.True(rooms.listRoomC1[0].activeSelf);
         Assert.False(rooms.listRoomC1[1].activeSelf);
         Assert.DoesNotContain(rooms.listRoomC2, r => r.activeSelf);
+        Assert.Same(rooms.listRoomC1[0].transform.GetChild(3).GetChild(0), rooms.GetGeneratorBigCat(101));
 
-        CCat cat = rooms.listRoomC1[0].GetComponentInChildren<CCat>();
+        Assert.Equal(new Vector3(3, 0, 0), cat.transform.position); // resting before its first path, the cat stays where it stands
+        cat.breakTime = 2f;
         Vector3 start = cat.transform.position;
         Assert.True(Host.RunUntil(() => cat.catAnimator.GetBool("WalkBool"), 5f));
         Host.Run(0.3f);
