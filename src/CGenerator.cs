@@ -220,7 +220,7 @@ public class CGenerator : MonoBehaviour {
             countDown.text = vRemainStr;
         }
 
-		if(savedMoney != playerData.GetChapter(chapterId).Money) {
+		if(gen != null && savedMoney != playerData.GetChapter(chapterId).Money) {
 			int curNumPost = parent.canvasParent.topMenu.CurrentNumPostBuy;
 			
 			UpdateBuyPostState(curNumPost);

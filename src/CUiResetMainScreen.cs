@@ -94,7 +94,7 @@ public class CUiResetMainScreen : CMenu {
         string sDesc3 = textManager.GetTextString("TXT_RESET_3", TextManager.Lang.MAX).Replace("[Currency_Name_2]", sNextCur);
         C2EffectText.text = sDesc3;
 
-        double percent = cPlayerData.GetChapter(chapterId).NextCurrencyBuff * 100;
+        double percent = cPlayerData.GetChapter(chapterId) != null ? cPlayerData.GetChapter(chapterId).NextCurrencyBuff * 100 : 0;
 
         C2Percent.text = string.Format("+ {0:F02}%", percent) + " <sprite index=" + chapterId + "> " + textManager.GetTextString("TXT_RESET_4", TextManager.Lang.MAX) + " <sprite index=" + (chapterId + 1) + ">";
 

@@ -40,11 +40,15 @@ public class GmToolTests : GameTest
         gm.ResetDataClicked(4);
         gm.happinessNum.text = "5"; gm.happinessPower.text = "1"; gm.HappinessMoneyClicked();
         Assert.Equal("50", Data.GetMoney(4).ToString());
+        gm.furllowerNum.text = "1"; gm.furllowerPower.text = "0"; gm.FurllowerMoneyClicked();
+        ((CLockedGenerator)CCanvas.instance.GetGeneratorById(201)).UnlockClicked();
+        CCanvas.instance.SelectChapter(2);
+        Host.Run(0.2f);
         gm.ResetDataClicked(0);
         Assert.Null(Data.GetChapter(4));
         Assert.Equal("10", Data.GetMoney(1).ToString());
         Assert.Equal(0u, Data.Cash);
-        Host.Run(0.2f); // the old room views, until they go, find no generator data
+        Host.Run(0.2f); // the old room views, until they go, find no generator data, chapter 2's not even its chapter
         Assert.Empty(Engine.Exceptions);
     }
 }

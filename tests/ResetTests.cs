@@ -51,6 +51,18 @@ public class ResetTests : GameTest
     }
 
     [Fact]
+    public void ResetScreenOfAChapterNotOpenShowsNothingToClaim()
+    {
+        CCanvas.instance.SelectChapter(2);
+        Thread.Sleep(1600);
+        CCanvas.instance.bottomMenu.items[(int)UiBottomMenuItem.Item.Reset].OnClicked();
+        var main = CCanvas.instance.resetMainScreen;
+        Assert.StartsWith("+ 0.00% <sprite index=2>", main.C2Percent.text);
+        Assert.Equal("<sprite index=3> 0", main.receivedC2Num.text);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void LaterResetsCreditTheOpenChapterByNoAdOrCash()
     {
         Earn("4", "5");
