@@ -520,7 +520,8 @@ public class CPlayerChapter
         DateTime currentTimeCollect = DateTime.UtcNow;
         DateTime nextCollectTime = DateTime.UtcNow.AddYears(10);
         
-        SortedList<DateTime, int> timeCollectOrder = new SortedList<DateTime, int>();
+        // the comparer never finds two times equal, so generators due at one time are all kept
+        SortedList<DateTime, int> timeCollectOrder = new SortedList<DateTime, int>(Comparer<DateTime>.Create((a, b) => a < b ? -1 : 1));
         foreach (var generator in Generators)
         {
             CPlayerGenerator curGenerator = generator.Value;
@@ -566,7 +567,7 @@ public class CPlayerChapter
     {
         double[] currency = new double[2];
         int genCount = 0;
-        int minExp = 0;
+        int minExp = int.MaxValue;
         double[] temp;
         Dictionary<int, double[]> tempList = new Dictionary<int, double[]>();
         foreach (var generator in Generators)

@@ -32,6 +32,20 @@ public class NotificationTests : GameTest
         Assert.Empty(NotificationManager.Notifications);
     }
 
+    [Fact]
+    public void AutoCollectorsDueAtOneTimeStillGiveTheNewRoomNotification()
+    {
+        CPlayerChapter chapter = Data.GetChapter(1);
+        chapter.Money = 60;
+        Assert.True(chapter.UnlockGenerator(101) && chapter.UnlockGenerator(102));
+        chapter.Generators[101].AddModeratorId(1);
+        chapter.Generators[102].AddModeratorId(3);
+        DateTime started = DateTime.UtcNow; // loops of 1 s and 3 s started together both end at 3 s
+        foreach (CPlayerGenerator g in chapter.Generators.Values) g.NextCollectTime = started.AddMilliseconds(g.CollectDuration);
+        Engine.ApplicationPause(true);
+        Assert.Contains("You can open a new room now!", NotificationManager.Notifications.Select(n => n.Message));
+    }
+
     static DateTime At(int day, int hour, int minute = 0) { return new DateTime(2026, 1, day, hour, minute, 0); }
 
     [Theory]
