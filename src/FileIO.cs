@@ -51,7 +51,7 @@ public class FileIO : MonoBehaviour
         {
             Debug.Log("LoadFromFile => url : " + filePathTemp);
             BinaryFormatter serializeHelper = new BinaryFormatter();
-            FileStream file = File.Open(filePathTemp, FileMode.Open);
+            using FileStream file = File.Open(filePathTemp, FileMode.Open);
             obj = (T) serializeHelper.Deserialize(file);
             file.Close();
         }
@@ -68,7 +68,7 @@ public class FileIO : MonoBehaviour
         if (obj.GetType().IsSerializable)
         {
             BinaryFormatter serializeHelper = new BinaryFormatter();
-            FileStream file = File.Open(filePathTemp, FileMode.OpenOrCreate);
+            using FileStream file = File.Open(filePathTemp, FileMode.Create);
             serializeHelper.Serialize(file, obj);
             file.Flush();
             file.Close();

@@ -45,6 +45,18 @@ public class SaveTests : GameTest
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void ASaveShorterThanTheLastLeavesNoOldBytes()
+    {
+        string file = Path.Combine(Folder, "player.dat");
+        Data.Name = new string('x', 1000);
+        CPlayerController.instance.Save(true);
+        long longer = new FileInfo(file).Length;
+        Data.Name = "Tom";
+        CPlayerController.instance.Save(true);
+        Assert.True(new FileInfo(file).Length < longer - 900);
+    }
+
     [Theory]
     [InlineData(false, 2, 1)]
     [InlineData(true, 2, 2 * 3600 + 1)]
