@@ -166,7 +166,9 @@ public class UiModerators : CMenu {
             rectTransform.anchoredPosition = vec;
         }
         newHeight += offsetTop + introItemHeight; 
-        nextY -= introItemHeight / 2 + offsetTop + topItemHeight / 2; 
+        // after the top row is bought, a plain row comes first
+        float firstItemHeight = items.Count > 0 ? items[0].GetComponent<RectTransform>().rect.height : topItemHeight;
+        nextY -= introItemHeight / 2 + offsetTop + firstItemHeight / 2; 
         for (int i = 0; i < items.Count; ++i) {
             UiModeratorItem item = items[i];
             RectTransform rectTransform = item.GetComponent<RectTransform>();
@@ -174,8 +176,8 @@ public class UiModerators : CMenu {
             vec.y = nextY;
             rectTransform.anchoredPosition = vec;
             if (i == 0) { 
-                newHeight += offsetTop + topItemHeight; 
-                nextY -= topItemHeight / 2 + gapBetweenItems + itemHeight / 2; 
+                newHeight += offsetTop + firstItemHeight; 
+                nextY -= firstItemHeight / 2 + gapBetweenItems + itemHeight / 2; 
             } else {
                 newHeight += gapBetweenItems + itemHeight; 
                 nextY -= gapBetweenItems + itemHeight; 

@@ -283,7 +283,7 @@ public class UiShop : CMenu
     }
     //---
     private void InitTabIAP() {
-        hasSpecialOffer = true;
+        hasSpecialOffer = iapItemInfos != null && iapItemInfos.Count > 0;
         RectTransform container = iapContainer.GetComponent<RectTransform>();
         for (int i = 0, n = container.transform.childCount; i < n; i++)
         {

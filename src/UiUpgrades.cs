@@ -352,7 +352,9 @@ public class UiUpgrades : CMenu {
             rtInfo.anchoredPosition = pos;
         }
         height += offsetTop + upgradeInfoHeight;
-        y -= upgradeInfoHeight / 2f + offsetTop + topItemHeight / 2f;
+        // after the top row is bought, a plain row comes first
+        float firstItemHeight = itemsList.Count > 0 ? itemsList[0].GetComponent<RectTransform>().rect.height : topItemHeight;
+        y -= upgradeInfoHeight / 2f + offsetTop + firstItemHeight / 2f;
 
         for(int i = 0; i < itemsList.Count; ++i) {
             UiUpgradeItem item = itemsList[i];
@@ -362,8 +364,8 @@ public class UiUpgrades : CMenu {
             rt.anchoredPosition = pos;
 
             if (i == 0) {
-                y -= topItemHeight / 2f + gapBetweenItems + itemHeight / 2f;
-                height += offsetTop + topItemHeight;
+                y -= firstItemHeight / 2f + gapBetweenItems + itemHeight / 2f;
+                height += offsetTop + firstItemHeight;
             }
             else {
                 y -= gapBetweenItems + itemHeight;

@@ -33,8 +33,10 @@ public class MenuTests : GameTest
     public void HiringModeratorsTakesCostAutoCollectsDiscountsPostsAndDropsRow()
     {
         Own(101, 102);
-        Open(UiBottomMenuItem.Item.Moderators);
         var mods = C.menuModerators;
+        ((RectTransform)mods.topItemPrefab.transform).sizeDelta = new Vector2(700, 150);
+        ((RectTransform)mods.itemPrefab.transform).sizeDelta = new Vector2(700, 100);
+        Open(UiBottomMenuItem.Item.Moderators);
         Assert.True(mods.gameObject.activeSelf);
         Assert.Equal(new[] { 1, 2, 3, 4 }, mods.itemsContainer.GetComponentsInChildren<UiModeratorItem>().Select(r => r.id).OrderBy(i => i));
         Assert.Equal("Tom the Tapper", Row<UiModeratorItem>(mods.itemsContainer, r => r.id == 1).moderatorName.text);
@@ -45,6 +47,8 @@ public class MenuTests : GameTest
         Host.Run(0.1f);
         Assert.Equal(money - 1100, Ch(1).Money);
         Assert.Null(Row<UiModeratorItem>(mods.itemsContainer, r => r.id == 1));
+        // the bought top row's place goes to a plain row: under the intro (8 + 100 + 8) by 100 / 2, the next 10 + 100 below it
+        Assert.Equal(new[] { -166f, -276f }, new[] { 0, 1 }.Select(i => ((RectTransform)mods.GetItemByIndex(i).transform).anchoredPosition.y));
 
         CPlayerGenerator g = Ch(1).Generators[101];
         Assert.True(g.IsAutoTap());
