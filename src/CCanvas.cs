@@ -255,6 +255,9 @@ public class CCanvas : MonoBehaviour{
                 _itemBgC.a = _alpha;
                 tabCover.color = _itemBgC;
             }
+        } else if (Time.time >= miniGameTapNextWave) {
+            // no chapter had five rooms yet: look again, so a wave comes once one has
+            CalculateMiniGameTapNextWave();
         }
     }
 

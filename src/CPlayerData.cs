@@ -95,7 +95,7 @@ public class CPlayerData
 
     public int CheckSession()
     {
-        if (DateTime.Now.Day != lastSes.Day)
+        if (DateTime.Now.Date != lastSes.Date)
         {
             GALog.GAResetPerDay(1, dayCount, resetCount1);
             GALog.GAResetPerDay(2, dayCount, resetCount2);
@@ -118,7 +118,7 @@ public class CPlayerData
 
     public int CheckADBuff()
     {
-        if(DateTime.Now.Day != lastWatchBuff.Day)
+        if(DateTime.Now.Date != lastWatchBuff.Date)
         {
             lastWatchBuff = DateTime.Now;
             adBuffCount = 0;
@@ -129,7 +129,7 @@ public class CPlayerData
     
     public int CheckADCash()
     {
-        if (DateTime.Now.Day != lastWatchCash.Day)
+        if (DateTime.Now.Date != lastWatchCash.Date)
         {
             lastWatchCash = DateTime.Now;
             adCashCount = 0;
@@ -140,7 +140,7 @@ public class CPlayerData
     
     public int CheckADDoubleOfflinecoin()
     {
-        if (DateTime.Now.Day != lastWatchDoubleOffline.Day)
+        if (DateTime.Now.Date != lastWatchDoubleOffline.Date)
         {
             lastWatchDoubleOffline = DateTime.Now;
             adDoubleOfflineCount = 0;
@@ -151,7 +151,7 @@ public class CPlayerData
 
     public int CheckReset(int chapterID)
     {
-        if (DateTime.Now.Day != lastSes.Day)
+        if (DateTime.Now.Date != lastSes.Date)
         {
             this.resetCount1 = 0;
             this.resetCount2 = 0;

@@ -134,7 +134,7 @@ public class CPlayerGenerator
         for (int i = 0; i < this.listModeratorId.Count; i++)
         {
             GeneratorManagerInfo moderatorInfo = config.GetGeneratorManagerInfo(this.listModeratorId[i]);
-            if (moderatorInfo.ManagerType == GeneratorManagerInfo.Type.PostDiscount)
+            if (moderatorInfo != null && moderatorInfo.ManagerType == GeneratorManagerInfo.Type.PostDiscount)
             {
                 result += moderatorInfo.BuffValue;
             }

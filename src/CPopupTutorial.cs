@@ -298,9 +298,9 @@ public class CPopupTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         hintPointer.transform.position = targetPos;
         hintCircle.transform.position = targetPos;
 
-        // The pointer is mirrored when its anchored x is beyond 70 percent of half the screen
-        // width; on a screen 1080 pixels wide that means x above 378.
-        if (hintPointer.anchoredPosition3D.x / (Screen.width / 2f) > 0.7f) {
+        // The pointer is mirrored when its anchored x is beyond 70 percent of half the 750-unit
+        // canvas width, that is x above 262.5.
+        if (hintPointer.anchoredPosition3D.x / halfScreen.x > 0.7f) {
             hintPointer.transform.localScale = new Vector3(-1, 1, 1);
         } else {
             hintPointer.transform.localScale = new Vector3(1, 1, 1);

@@ -102,7 +102,7 @@ public class GALog
         }
         else
         {
-            minDesign = "61+";
+            minDesign = "60+";
         }
         
         GameAnalytics.NewDesignEvent("GALogMinuteBySession" +  ":Minute" + minDesign );

@@ -7,7 +7,7 @@ public class GeneratorInfo
     public GeneratorInfo(string[] lineData)
     {
         IsLoaded = false;
-        if (lineData.Length < 8)
+        if (lineData.Length < 10)
             return;
 
         int data = 0;

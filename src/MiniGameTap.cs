@@ -198,7 +198,7 @@ public class MiniGameTap : MonoBehaviour
 	{
 		if (requiredTaps == 0)
 		{
-			return 100.0f;
+			return 1.0f;
 		}
 		float up = requiredTaps - (requiredTaps - tapCount);
 		return up /requiredTaps;
