@@ -136,6 +136,11 @@ public class CCanvas : MonoBehaviour{
         CPlayerController.instance.Save(true);
     }
 
+    // a room was unlocked: with no wave yet, a chapter may now have five rooms
+    public void CheckMiniGameTap() {
+        if (!hasMiniGameTap) CalculateMiniGameTapNextWave();
+    }
+
 	void Awake () {
 		instance = this;
 		runTutorial = false;
@@ -255,9 +260,6 @@ public class CCanvas : MonoBehaviour{
                 _itemBgC.a = _alpha;
                 tabCover.color = _itemBgC;
             }
-        } else if (Time.time >= miniGameTapNextWave) {
-            // no chapter had five rooms yet: look again, so a wave comes once one has
-            CalculateMiniGameTapNextWave();
         }
     }
 

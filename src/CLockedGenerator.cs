@@ -69,6 +69,8 @@ public class CLockedGenerator : CGenerator
             {
                 miniView.UnlockGenerator(id);
             }
+
+            CCanvas.instance.CheckMiniGameTap();
         }
     }
 }
