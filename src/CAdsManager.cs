@@ -21,7 +21,7 @@ public class CAdsManager
         AdNetwork.LoadVideo();
     }
 
-    public bool IsAdsAvaiable()
+    public bool IsAdsAvailable()
     {
         return AdNetwork.IsVideoLoaded;
     }

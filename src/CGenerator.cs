@@ -98,12 +98,12 @@ public class CGenerator : MonoBehaviour {
         if (this is CLockedGenerator)
         {
             gameObject.SetActive(v);
-            CRoomManager.instance.SetGenaratorPrefabActive(id, false);
+            CRoomManager.instance.SetGeneratorPrefabActive(id, false);
             return;
         }
         else
         {
-            CRoomManager.instance.SetGenaratorPrefabActive(id, v);
+            CRoomManager.instance.SetGeneratorPrefabActive(id, v);
         }
     }
 
@@ -252,8 +252,8 @@ public class CGenerator : MonoBehaviour {
     }
 
     bool is1stShowTime() {
-        int foucus_id = (id % 100) - 1;
-        return foucus_id < Time.realtimeSinceStartup && Time.realtimeSinceStartup < foucus_id + 3;
+        int focus_id = (id % 100) - 1;
+        return focus_id < Time.realtimeSinceStartup && Time.realtimeSinceStartup < focus_id + 3;
     }
 
 	private void UpdateBuyPostState(int curNumPost) {

@@ -309,12 +309,12 @@ public class CPlayerChapter
 
         int exponentNumberGen = 0;
 
-        double reverenueBase = CUtils.Double2DoubleWithTenPower(genInfo.RevenueBase, out exponentRevenueBase);
+        double revenueBase = CUtils.Double2DoubleWithTenPower(genInfo.RevenueBase, out exponentRevenueBase);
         double numberGen = CUtils.Double2DoubleWithTenPower(generators[genId].NumberGenerator, out exponentNumberGen);
 
         double[] buffRevenue = GetAllRevenueBuff(genId);
 
-        double currencyPerSecond = reverenueBase * numberGen * buffRevenue[0];
+        double currencyPerSecond = revenueBase * numberGen * buffRevenue[0];
         generators[genId].MoneyInLoop = new BigInteger(currencyPerSecond, exponentRevenueBase + exponentNumberGen + (int)buffRevenue[1]);
 
         float cutTimePercent = 1 - CPlayerController.instance.PlayerData.GetAdsReduceByChapter(id);
@@ -917,10 +917,10 @@ public class CPlayerController : MonoBehaviour
     {
         int accumulateRespawn = playerData.CheckReset(chapterId);
 
-        double[] revanuePerSecond = playerData.GetChapter(chapterId).GetRevenuePerSecond();
-        if (revanuePerSecond != null)
+        double[] revenuePerSecond = playerData.GetChapter(chapterId).GetRevenuePerSecond();
+        if (revenuePerSecond != null)
         {
-            GALog.GAProfitPerSecondOfchapter(chapterId, accumulateRespawn, Math.Log(revanuePerSecond[0], 10) + revanuePerSecond[1]);
+            GALog.GAProfitPerSecondOfchapter(chapterId, accumulateRespawn, Math.Log(revenuePerSecond[0], 10) + revenuePerSecond[1]);
         }
         int genId = playerData.GetChapter(chapterId).GetGenBestRevenuePerSecond();
         GALog.GABiggestGeneratorProfit(chapterId, accumulateRespawn, genId);

@@ -130,7 +130,7 @@ public class CRoomManager : MonoBehaviour {
 		return bigCatTrans;
 	}
 
-	public void SetGenaratorPrefabActive(int genId, bool active){
+	public void SetGeneratorPrefabActive(int genId, bool active){
 		int chapter = CGenerator.GetChapterId (genId);
 		int index = (genId % 100) - 1;
 		GameObject roomObj = null;

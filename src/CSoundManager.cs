@@ -76,7 +76,7 @@ public class CSoundManager : MonoBehaviour {
 	}
 
 	private void PlayEffect(SoundType soundType, SoundButtonType btnType, int paramEx){
-		CSoundChannel chanel = this.listSoundChannel[(int)soundType];
+		CSoundChannel channel = this.listSoundChannel[(int)soundType];
 		AudioClip clip = null;
 		if (soundType != SoundType.Background) {
 			if (CPlayerController.instance.PlayerSetting != null) {
@@ -105,7 +105,7 @@ public class CSoundManager : MonoBehaviour {
 			break;
 		}
 		if (clip != null) {
-			chanel.Play (clip);
+			channel.Play (clip);
 		}
 	}
 	public void PlayButtonEffect(SoundButtonType btnType){

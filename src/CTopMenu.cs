@@ -60,9 +60,9 @@ public class CTopMenu : MonoBehaviour {
         if(CCanvas.instance.popupTutorial.curStep > StepTutorial.ShowClickCloseButton)
         {
             DateTime curDate = DateTime.Now;
-            bool buttonAvaiable = CAdsManager.instance.IsAdsAvaiable();
-            buttonAvaiable = buttonAvaiable && (CPlayerController.instance.PlayerData.nextAdsReward < curDate || CPlayerController.instance.PlayerData.nextAdsBoost < curDate);
-            freeRewardButton.gameObject.SetActive(buttonAvaiable);
+            bool buttonAvailable = CAdsManager.instance.IsAdsAvailable();
+            buttonAvailable = buttonAvailable && (CPlayerController.instance.PlayerData.nextAdsReward < curDate || CPlayerController.instance.PlayerData.nextAdsBoost < curDate);
+            freeRewardButton.gameObject.SetActive(buttonAvailable);
         }
     }
 

@@ -99,7 +99,7 @@ public class CUiResetPopupWithAds :CPopup
 			DoReset();
 		};
 
-		if (CAdsManager.instance.IsAdsAvaiable())
+		if (CAdsManager.instance.IsAdsAvailable())
 		{
 			CAdsManager.instance.ShowVideoAds(handler);
 		}

@@ -78,7 +78,7 @@ public class CUiWelcomeBack: CPopup
 
 		var img = watchAdsButton.GetComponent<Image>();
 		var tmp = img.color;
-		if (CAdsManager.instance.IsAdsAvaiable())
+		if (CAdsManager.instance.IsAdsAvailable())
 		{
 			tmp.a = 1;
 		}
@@ -199,7 +199,7 @@ public class CUiWelcomeBack: CPopup
 			}
 		};
 
-		if (CAdsManager.instance.IsAdsAvaiable())
+		if (CAdsManager.instance.IsAdsAvailable())
 		{
 			screenObjects[0].SetActive(false);
 			CAdsManager.instance.ShowVideoAds(handler);

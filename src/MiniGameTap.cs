@@ -39,7 +39,7 @@ public class MiniGameTap : MonoBehaviour
 
 	private int positiveEmoticonCount;
 
-	private float beginingTime;
+	private float beginningTime;
 	private float emoIncSpeed = 10.0f;
 
 	public int requiredTaps;
@@ -147,7 +147,7 @@ public class MiniGameTap : MonoBehaviour
 		int maxNegativeIcons = (int)(negativeIcons.Count * progress);
 		float borderOx = leftBorder + (progress * (rightBorder - leftBorder));
 
-        float newIconsUp = (Time.time - beginingTime) / emoIncSpeed;
+        float newIconsUp = (Time.time - beginningTime) / emoIncSpeed;
 		
         int newIconsValue = (int)(newIconsUp * maxIconsCount);
 
@@ -209,10 +209,10 @@ public class MiniGameTap : MonoBehaviour
 		Vector2 offsetMax = mask.offsetMax;
 		offsetMax.x = -5.0f;
 		mask.offsetMax = offsetMax;
-		float porgressInv = 1.0f - GetTappingProgress();
+		float progressInv = 1.0f - GetTappingProgress();
 
 		float maskWidth = mask.rect.width;
-		float down = 5.0f + maskWidth * porgressInv;
+		float down = 5.0f + maskWidth * progressInv;
 
 		offsetMax.x = -down;
 		mask.offsetMax = offsetMax;
@@ -230,7 +230,7 @@ public class MiniGameTap : MonoBehaviour
 
 		positiveEmoticonCount = 0;
 
-		beginingTime = Time.time;
+		beginningTime = Time.time;
 		for (int i = 0, count = iconsContainer.transform.childCount; i < count; ++i)
 		{
 			GameObject.Destroy(iconsContainer.transform.GetChild(i).gameObject);

@@ -77,11 +77,11 @@ public class UiAchievements : CMenu
             int genId = chapterId * 100 + i + 1;
 
             numGenerator = 0;
-            int lastChievementGoal = 0;
+            int lastAchievementGoal = 0;
             
             if(playerChapter.Generators.TryGetValue(genId, out playerGen)) {
                 numGenerator = playerGen.NumberGenerator;
-                lastChievementGoal = playerGen.LastAchievementGoal;
+                lastAchievementGoal = playerGen.LastAchievementGoal;
             } else {
                 playerGen = null;
             }
@@ -97,7 +97,7 @@ public class UiAchievements : CMenu
             
             itemGame.SetTitle(cm.GetGenTextById(genId));
 
-            var unlockItem = unlockInfo.GetNextUnlockItem(genId, lastChievementGoal+1);
+            var unlockItem = unlockInfo.GetNextUnlockItem(genId, lastAchievementGoal+1);
             if(unlockItem != null) {
                 itemGame.SetInfo(numGenerator, unlockItem.Goal, unlockItem.ProfitMultiplier, unlockItem.SpeedMultiplier);
                 if (numGenerator >= unlockItem.Goal) {

@@ -72,21 +72,21 @@ public class UnlockInfo
     /// </summary>
     public void AddItem(string[] record)
     {
-        Item itemAchivement = new Item(record);
-        SortedList<int, Item> listAchivement;
+        Item itemAchievement = new Item(record);
+        SortedList<int, Item> listAchievement;
 
-        if (dicItems.ContainsKey(itemAchivement.GeneratorType))
+        if (dicItems.ContainsKey(itemAchievement.GeneratorType))
         {
-            listAchivement = dicItems[itemAchivement.GeneratorType];
+            listAchievement = dicItems[itemAchievement.GeneratorType];
         }
         else
         {
-            listAchivement = new SortedList<int, Item>();
-            dicItems.Add(itemAchivement.GeneratorType, listAchivement);
+            listAchievement = new SortedList<int, Item>();
+            dicItems.Add(itemAchievement.GeneratorType, listAchievement);
         }
         // SortedList.Add throws if two rows give the same goal for one generator type.
-        listAchivement.Add(itemAchivement.Goal, itemAchivement);
-        lastId = Math.Max(lastId, itemAchivement.Id);
+        listAchievement.Add(itemAchievement.Goal, itemAchievement);
+        lastId = Math.Max(lastId, itemAchievement.Id);
     }
 
     /// <summary>
@@ -99,9 +99,9 @@ public class UnlockInfo
 
         if (dicItems.ContainsKey(genType))
         {
-            SortedList<int, Item> listAchivements = dicItems[genType];
+            SortedList<int, Item> listAchievements = dicItems[genType];
             Item ach;
-            if(listAchivements.TryGetValue(goal, out ach))
+            if(listAchievements.TryGetValue(goal, out ach))
                 mul = ach.ProfitMultiplier;
         }
         return mul;
@@ -118,9 +118,9 @@ public class UnlockInfo
 
         if (dicItems.ContainsKey(genType))
         {
-            SortedList<int, Item> listAchivements = dicItems[genType];
+            SortedList<int, Item> listAchievements = dicItems[genType];
 
-            foreach (KeyValuePair<int, Item> pair in listAchivements)
+            foreach (KeyValuePair<int, Item> pair in listAchievements)
             {
                 // we break if we found the goal > current goal
                 if (pair.Key > lastGoal)
@@ -143,9 +143,9 @@ public class UnlockInfo
 
         if (dicItems.ContainsKey(genType))
         {
-            SortedList<int, Item> listAchivements = dicItems[genType];
+            SortedList<int, Item> listAchievements = dicItems[genType];
 
-            foreach (KeyValuePair<int, Item> pair in listAchivements)
+            foreach (KeyValuePair<int, Item> pair in listAchievements)
             {
                 if (pair.Key > lastGoal)
                     break;
@@ -161,9 +161,9 @@ public class UnlockInfo
         double mul = 1.0d;
         if(dicItems.ContainsKey(genType))
         {
-            SortedList<int, Item> listAchivements = dicItems[genType];
+            SortedList<int, Item> listAchievements = dicItems[genType];
             Item ach;
-            if(listAchivements.TryGetValue(goal, out ach))
+            if(listAchievements.TryGetValue(goal, out ach))
                 mul = ach.SpeedMultiplier;
         }
         return mul;
@@ -267,23 +267,23 @@ public class UnlockInfo
         if(dicItems.ContainsKey(genId))
         {
             SortedList<int, Item> listItems = dicItems[genId];
-            int preGoal = 0, nexGoal = 0;
+            int preGoal = 0, nextGoal = 0;
 
             foreach (int goal in listItems.Keys)
             {
                 if (goal > curNumPost)
                 {
-                    nexGoal = goal;
+                    nextGoal = goal;
                     break;
                 }
 
                 preGoal = goal;
             }
 
-            // When no goal lies above curNumPost, nexGoal stays 0 and the result is 0. This method
+            // When no goal lies above curNumPost, nextGoal stays 0 and the result is 0. This method
             // does not generate further milestones.
-            if (nexGoal > 0 && preGoal != nexGoal)
-                per = curNumPost * 1.0d / nexGoal;
+            if (nextGoal > 0 && preGoal != nextGoal)
+                per = curNumPost * 1.0d / nextGoal;
         }
         return per;
     }
