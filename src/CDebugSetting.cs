@@ -91,7 +91,7 @@ public class CDebugSetting : CPopup {
 		string result = "Time played:   " + String.Format("{0:00}:{1:00}:{2:00}", (int)runningTime.TotalHours, runningTime.Minutes, runningTime.Seconds) + "\n";
 		
 		CPlayerData playerData = CPlayerController.instance.PlayerData;
-		for(int i = 1; i < 5; i++) {
+		for(int i = 1; i < CPlayerData.TOTAL_CHAPTER; i++) {
 			if(playerData.GetChapter(i) != null) {
 				runningTime = TimeSpan.FromTicks(currDateTime.Subtract(gdSetting.chapterStartTime[i]).Ticks);
 				result +=  "<sprite index=" + i + ">  " + String.Format("{0:00}:{1:00}:{2:00}", (int)runningTime.TotalHours, runningTime.Minutes, runningTime.Seconds);		
@@ -190,7 +190,7 @@ public class CDebugSetting : CPopup {
 			CPlayerController.instance.GdSetting.chapterStartTime[0] = tmpTime.Subtract(skipDuration);
 
 			// Skip time on chapter
-			for(int i = 1; i < 5; i++) {
+			for(int i = 1; i < CPlayerData.TOTAL_CHAPTER; i++) {
 				CPlayerChapter chapter = CPlayerController.instance.PlayerData.GetChapter(i);
 				if(chapter == null) continue;
 

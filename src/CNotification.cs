@@ -175,7 +175,7 @@ public class CNotification
         TextManager text = config.GetTextManager();
         CPlayerData playerData = CPlayerController.instance.PlayerData;
       
-        for (int chapterPos = 0; chapterPos < 5; chapterPos++)
+        for (int chapterPos = 0; chapterPos < CPlayerData.TOTAL_CHAPTER; chapterPos++)
         {
             if (playerData.GetChapter(chapterPos) == null)continue;
             Dictionary<int, CPlayerGenerator> collectionDictionary = playerData.GetChapter(chapterPos).Generators;

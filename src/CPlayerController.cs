@@ -699,7 +699,7 @@ public class CPlayerController : MonoBehaviour
 
         Dictionary<int, UpgradeItemInfo> upgrades = configMgr.GetUpgradesInfo();
         double oldNextBufferC;
-        for (int chapIndex = 0; chapIndex < 5; chapIndex++)
+        for (int chapIndex = 0; chapIndex < CPlayerData.TOTAL_CHAPTER; chapIndex++)
         {
             CPlayerChapter curChapter = playerData.GetChapter(chapIndex);
             if(curChapter == null)
@@ -881,7 +881,7 @@ public class CPlayerController : MonoBehaviour
         enableAutoCollect = false;
         bool bRes = false;
         CPlayerData data = instance.PlayerData;
-        for (int chapId = 1; chapId < 5; chapId++)
+        for (int chapId = 1; chapId < CPlayerData.TOTAL_CHAPTER; chapId++)
         {
             if (data.GetChapter(chapId) == null)
             {

@@ -63,9 +63,9 @@ public class CPlayerData
         nextAdsReward = DateTime.Now;
         nextAdsBoost = DateTime.Now;
         curAdsBoostID = 0;
-        adsMultiplyByChapter = new float[5];
-        adsReduceByChapter = new float[5];
-        for (int i = 0; i < 5; i++)
+        adsMultiplyByChapter = new float[TOTAL_CHAPTER];
+        adsReduceByChapter = new float[TOTAL_CHAPTER];
+        for (int i = 0; i < TOTAL_CHAPTER; i++)
         {
             adsMultiplyByChapter[i] = 1;
             adsReduceByChapter[i] = 0;

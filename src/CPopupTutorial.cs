@@ -43,7 +43,7 @@ public class CPopupTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     private Vector3 halfScreen;
 
     private void Start() {
-        halfScreen = new Vector3(750f / 2, 1334f / 2, 0);
+        halfScreen = new Vector3(CCanvas.TARGET_WIDTH / 2f, CCanvas.TARGET_HEIGHT / 2f, 0);
         curStep = (StepTutorial)CPlayerController.instance.PlayerData.tutorStep;
     }
 
@@ -367,8 +367,8 @@ public class CPopupTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         Vector3 pos = Vector3.zero;
         // Maps screen pixels to a 750 by 1334 space centred on zero: a tap at the middle of any
         // screen gives (0, 0), and a tap at the right edge gives x 375.
-        pos.x = (eventData.position.x / Screen.width * 750) - 375;
-        pos.y = (eventData.position.y / Screen.height * 1334) - 667;
+        pos.x = (eventData.position.x / Screen.width * CCanvas.TARGET_WIDTH) - CCanvas.TARGET_WIDTH / 2;
+        pos.y = (eventData.position.y / Screen.height * CCanvas.TARGET_HEIGHT) - CCanvas.TARGET_HEIGHT / 2;
         effectTouch.gameObject.SetActive(true);
         effectTouch.Play("anim_touch_effect");
         effectTouch.GetComponent<RectTransform>().anchoredPosition3D = pos;
@@ -380,8 +380,8 @@ public class CPopupTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHand
         if (group.alpha < 1)
             return;
         Vector3 pos = Vector3.zero;
-        pos.x = (eventData.position.x / Screen.width * 750) - 375;
-        pos.y = (eventData.position.y / Screen.height * 1334) - 667;
+        pos.x = (eventData.position.x / Screen.width * CCanvas.TARGET_WIDTH) - CCanvas.TARGET_WIDTH / 2;
+        pos.y = (eventData.position.y / Screen.height * CCanvas.TARGET_HEIGHT) - CCanvas.TARGET_HEIGHT / 2;
         RectTransform hintRect = hintCircle.GetComponent<RectTransform>();
         // Hit area around the hint circle's anchored position, 250 wide and from 100 below to 75
         // above. With the circle at (0, 0), a tap at (100, 50) hits and one at (0, 80) misses.

@@ -162,7 +162,7 @@ public class CUiWelcomeBack: CPopup
 		CPlayerData pData = CPlayerController.instance.PlayerData;
 		pData.CollectMoneyAllChapters(currentMultiplier,true);
 		CPlayerController.instance.EnableAutoCollect = true;
-		for (int i = 1; i < 5; i++)
+		for (int i = 1; i < CPlayerData.TOTAL_CHAPTER; i++)
 		{
 			pData.RecalculateChapterInfo(i);
 		}

@@ -432,8 +432,8 @@ public class UiUpgrades : CMenu {
     /// </summary>
     private void PrepareTabCash() {
         if (permanentBuffs != null) return;
-        permanentBuffs = new SortedList<int, ShopItemInfo>[5];
-        for (int i = 0; i < 5; ++i) permanentBuffs[i] = null;
+        permanentBuffs = new SortedList<int, ShopItemInfo>[CPlayerData.TOTAL_CHAPTER];
+        for (int i = 0; i < CPlayerData.TOTAL_CHAPTER; ++i) permanentBuffs[i] = null;
         Dictionary<int, ShopItemInfo> shopItems = SystemController.instance.ConfigManager.GetShopItems();
         foreach (KeyValuePair<int, ShopItemInfo> pair in shopItems) {
             ShopItemInfo item = pair.Value;
