@@ -83,7 +83,7 @@ public class CDataMiscConst
 
     private void GenResetConsts()
     {
-        List<int> resetClaimMinNode = GetIntValues("Reset_Claim_Min");
+        List<int> resetClaimMins = GetIntValues("Reset_Claim_Min");
         List<int> resetConvertNum = GetIntValues("Reset_Convert_Num");
         string resetQuotientInSqrtStr = GetValue("Reset_Quotient_In_Sqrt");
         BigInteger resetQuotientInSqrt;
@@ -102,8 +102,8 @@ public class CDataMiscConst
         {
             BigInteger factorFractionBottom = (BigInteger)Math.Pow(factor, 2);
             BigInteger claimResetMin = 100;
-            if (resetClaimMinNode != null && chapterId - 1 < resetClaimMinNode.Count)
-                claimResetMin = (BigInteger)Math.Pow(resetClaimMinNode[chapterId - 1], 2);
+            if (resetClaimMins != null && chapterId - 1 < resetClaimMins.Count)
+                claimResetMin = (BigInteger)Math.Pow(resetClaimMins[chapterId - 1], 2);
             claimResetMin = claimResetMin * resetQuotientInSqrt / factorFractionBottom;
             chaptersMoneyCanReset.Add(chapterId, claimResetMin);
             ++chapterId;

@@ -325,7 +325,7 @@ public class CPlayerChapter
 
         collectTime /= GetAllSpeedUpMultiplier(genId);
 
-        generators[genId].CollectDuration = (uint)Math.Max((uint)(collectTime * 1000), 1);
+        generators[genId].CollectDuration = Math.Max((uint)(collectTime * 1000), 1);
 
         if (generators[genId].NextCollectTime > DateTime.UtcNow && generators[genId].CollectDuration < lastCollectDuration)
         {
@@ -426,9 +426,6 @@ public class CPlayerChapter
     {
         double result = 1.0;
         result = generators[genId].GetSpeedUpBuff(genId);
-        double ibBuff = 1.0;
-
-        result *= ibBuff;
         return result;
     }
 
@@ -698,7 +695,7 @@ public class CPlayerController : MonoBehaviour
         double buffC4 = configMgr.MiscConst.C4BuffC3;
 
         Dictionary<int, UpgradeItemInfo> upgrades = configMgr.GetUpgradesInfo();
-        double oldNextBufferC;
+        double oldNextCurrencyBuff;
         for (int chapIndex = 0; chapIndex < CPlayerData.TOTAL_CHAPTER; chapIndex++)
         {
             CPlayerChapter curChapter = playerData.GetChapter(chapIndex);
@@ -706,7 +703,7 @@ public class CPlayerController : MonoBehaviour
             {
                 continue;
             }
-            oldNextBufferC = curChapter.NextCurrencyBuff;
+            oldNextCurrencyBuff = curChapter.NextCurrencyBuff;
             foreach (var generator in curChapter.Generators)
             {
                 foreach (var itemId in generator.Value.UpgradeItem)
@@ -751,7 +748,7 @@ public class CPlayerController : MonoBehaviour
                 curChapter.NextCurrencyBuff = buffC4;
             }
 
-            if (Math.Abs(oldNextBufferC - curChapter.NextCurrencyBuff) > 0.000001)
+            if (Math.Abs(oldNextCurrencyBuff - curChapter.NextCurrencyBuff) > 0.000001)
             {
                 curChapter.RecalculateAllGeneratorsInfo();
             }
@@ -926,8 +923,6 @@ public class CPlayerController : MonoBehaviour
         GALog.GABiggestGeneratorProfit(chapterId, accumulateRespawn, genId);
         
 Dictionary<int, CPlayerGenerator> curGenerators = playerData.GetChapter(chapterId).Generators;
-        ConfigurationManager configManager = SystemController.instance.ConfigManager;
-        TextManager textManager = configManager.GetTextManager();
         int max = 0;
         int maxGenId = -1;
         foreach (int id in curGenerators.Keys)

@@ -323,13 +323,13 @@ public class CPlayerData
     // ==================================================== Public Method ====================================================
     public CPlayerChapter GetChapter(int chapterId)
     {
-        CPlayerChapter player = null;
+        CPlayerChapter chapter = null;
         if (0 <= chapterId && chapterId < this.chapters.Length)
         {
-            player = this.chapters[chapterId];
+            chapter = this.chapters[chapterId];
         }
 
-        return player;
+        return chapter;
     }
 
     public override string ToString()
@@ -361,10 +361,10 @@ public class CPlayerData
 
     public void OpenChapter(int chapterId)
     {
-        string str_cost = "0";
-        SystemController.instance.ConfigManager.InitConst.DataConst.TryGetValue("Chapter_" + chapterId + "_Money", out str_cost);
+        string startMoneyText = "0";
+        SystemController.instance.ConfigManager.InitConst.DataConst.TryGetValue("Chapter_" + chapterId + "_Money", out startMoneyText);
 
-        CPlayerChapter chapter = new CPlayerChapter(chapterId, new BigInteger(str_cost.Trim()));
+        CPlayerChapter chapter = new CPlayerChapter(chapterId, new BigInteger(startMoneyText.Trim()));
         this.chapters[chapterId] = chapter;
         this.RecalculateChapterInfo(chapterId - 1);
         this.isChanged = true;
@@ -863,11 +863,11 @@ public class CPlayerData
     {
         bool result = false;
         int chapId = CGenerator.GetChapterId(genId);
-        CPlayerGenerator player = null;
+        CPlayerGenerator generator = null;
         if (this.GetChapter(chapId) != null &&
-            this.GetChapter(chapId).Generators.TryGetValue(genId, out player))
+            this.GetChapter(chapId).Generators.TryGetValue(genId, out generator))
         {
-            result = player.ReceiveAchievement(numGoal);
+            result = generator.ReceiveAchievement(numGoal);
         }
 
         this.isChanged = this.isChanged || result;

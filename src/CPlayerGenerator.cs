@@ -177,14 +177,14 @@ public class CPlayerGenerator
 
     public double[] GetRevenuePerSecond()
     {
-        double[] a = BigInteger.ToDoubleWithPower(this.moneyInLoop);
-        double b = this.collectDuration * 0.001;
-        int power = (int)a[1];
-        a[0] = a[0] / b;
-        CUtils.DoubleBeautyDouble(ref a[0], ref power);
-        a[1] = power;
+        double[] revenue = BigInteger.ToDoubleWithPower(this.moneyInLoop);
+        double collectSeconds = this.collectDuration * 0.001;
+        int power = (int)revenue[1];
+        revenue[0] = revenue[0] / collectSeconds;
+        CUtils.DoubleBeautyDouble(ref revenue[0], ref power);
+        revenue[1] = power;
        
         
-        return a;
+        return revenue;
     }
 }

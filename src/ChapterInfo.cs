@@ -20,8 +20,7 @@ public class ChapterInfo
     {
         for (int i = 0, n = data.Count; i < n; i++)
         {
-            string[] lineData = data[i];
-            GeneratorInfo info = new GeneratorInfo(lineData);
+            GeneratorInfo info = new GeneratorInfo(data[i]);
             if (info.IsLoaded)
                 generatorInfos.Add(info.GenType, info);
         }

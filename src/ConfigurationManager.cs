@@ -234,8 +234,7 @@ public class ConfigurationManager
         List<string[]> unlocksData = ReadFile("Config/Unlocks");
         for (int i = 0, n = unlocksData.Count; i < n; i++)
         {
-            string[] data = unlocksData[i];
-            unlockInfo.AddItem(data);
+            unlockInfo.AddItem(unlocksData[i]);
         }
     }
 
@@ -318,13 +317,13 @@ public class ConfigurationManager
 
     public string GetGenTextById(int genId)
     {
-        string textKey = string.Empty;
+        string genName = string.Empty;
         var genCfg = ChapterConstInfo.GetGeneratorInfo(genId);
         if (genCfg != null)
         {
-            textKey = textManager.GetTextString(genCfg.TextIdName);
+            genName = textManager.GetTextString(genCfg.TextIdName);
         }
-        return textKey;
+        return genName;
     }
 
     public void IncreaseCollectSpeed(int genId, double value)

@@ -10,18 +10,18 @@ public class GeneratorInfo
         if (lineData.Length < 10)
             return;
 
-        int data = 0;
+        int colIdx = 0;
 
-        ID = Convert.ToInt32(lineData[data++].Trim());
-        GenType = Convert.ToInt32(lineData[data++].Trim());
-        TextIdName = lineData[data++].Trim();
-        CostId = CurrencyInfo.GetCurrencyType(lineData[data++].Trim());
-        CostBase = Convert.ToDouble(lineData[data++].Trim());
-        RateGrowth = Convert.ToDouble(lineData[data++].Trim());
-        BaseTime = Convert.ToDouble(lineData[data++].Trim());
-        RevenueBase = Convert.ToDouble(lineData[data++].Trim());
-        Subject = lineData[data++].Trim();
-        Content = lineData[data].Trim();
+        ID = Convert.ToInt32(lineData[colIdx++].Trim());
+        GenType = Convert.ToInt32(lineData[colIdx++].Trim());
+        TextIdName = lineData[colIdx++].Trim();
+        CostId = CurrencyInfo.GetCurrencyType(lineData[colIdx++].Trim());
+        CostBase = Convert.ToDouble(lineData[colIdx++].Trim());
+        RateGrowth = Convert.ToDouble(lineData[colIdx++].Trim());
+        BaseTime = Convert.ToDouble(lineData[colIdx++].Trim());
+        RevenueBase = Convert.ToDouble(lineData[colIdx++].Trim());
+        Subject = lineData[colIdx++].Trim();
+        Content = lineData[colIdx].Trim();
 
         IsLoaded = true;
     }

@@ -48,8 +48,7 @@ public class UpgradeItemInfo
         string[] dataParsing = data[3].Split(':');
         for (int i = 0; i < dataParsing.Length; i++)
         {
-            int genId = int.Parse(dataParsing[i]);
-            genIds.Add(genId);
+            genIds.Add(int.Parse(dataParsing[i]));
         }
 
         // Type code 1 is Profit and 2 is CurrencyBoost. Any other code falls back to Profit.
