@@ -274,8 +274,7 @@ public class CCanvas : MonoBehaviour{
 			if(listMiniGenerator[i].chapterId == chapterId){
 				if(!listMiniGenerator[i].gameObject.activeInHierarchy){
 					listMiniGenerator[i].gameObject.SetActive(true);
-					UiMiniGeneratorsList.GeneratorMode _mode = UiMiniGeneratorsList.GeneratorMode.Full;
-					listMiniGenerator[i].SetGeneratorsMode(_mode);
+					listMiniGenerator[i].SetGeneratorsMode(UiMiniGeneratorsList.GeneratorMode.Full);
 				}
 			}else{
 				listMiniGenerator[i].gameObject.SetActive(false);
@@ -303,8 +302,7 @@ public class CCanvas : MonoBehaviour{
 				_missingDay = CPlayerController.instance.PlayerData.ContinuousLoginCount;
 				_continuous = _missingDay + 1;
 			}else {
-				bool hasReward = CPlayerController.instance.PlayerData.HasDailyReward();
-				if(hasReward){
+				if(CPlayerController.instance.PlayerData.HasDailyReward()){
 					needCheckDailyReward = true;
 					_continuous = CPlayerController.instance.PlayerData.ContinuousLoginCount;
 				}
@@ -386,9 +384,9 @@ public class CCanvas : MonoBehaviour{
             unlockMsg = unlockMsg.Replace("[value]", item.SpeedMultiplier.ToString());
         }else{
             string[] boostEarningText = StringUtils.Number2Text((BigInteger)(long)item.ProfitMultiplier);
-            int v = boostEarningText[0].IndexOf('.');
-            if(v > 0)
-                boostEarningText[0] = boostEarningText[0].Substring(0, v);
+            int dotIndex = boostEarningText[0].IndexOf('.');
+            if(dotIndex > 0)
+                boostEarningText[0] = boostEarningText[0].Substring(0, dotIndex);
             unlockMsg = unlockMsg.Replace("[value]", boostEarningText[0]+" "+boostEarningText[1]);
             unlockMsg = unlockMsg.Replace("[currency_icon]", CGenerator.GetChapterId(item.GeneratorType)+"");
         }
@@ -397,8 +395,7 @@ public class CCanvas : MonoBehaviour{
         if(!isAchievementNotifyRunning)
             StartCoroutine(ShowAchievementNotify());
 
-        CPlayerData playerData = CPlayerController.instance.PlayerData;
-        if(playerData.dayCount == 1){
+        if(CPlayerController.instance.PlayerData.dayCount == 1){
             GALog.GABuyPostGeneratorOnFirstDay(item.GeneratorType, item.Goal);
         }
 
@@ -447,8 +444,8 @@ public class CCanvas : MonoBehaviour{
 
     public UiMiniGeneratorsList chapterB;
 
-    public void PlayAnimChangeChapter(int a, int b){
-		string _animName = "anim_chapter_switch_"+a+"_"+b;
+    public void PlayAnimChangeChapter(int fromChapterId, int toChapterId){
+		string _animName = "anim_chapter_switch_"+fromChapterId+"_"+toChapterId;
 		Animator _anim = groupChapterButton.GetComponent<Animator>();
 		if(_anim != null){
 			_anim.enabled = true;
@@ -501,46 +498,46 @@ public class CCanvas : MonoBehaviour{
     public bool isSwitchingChapter = false;
     private float switchingSpeed = 2000f;
     public CChapterButtonGroup groupChapterButton;
-	public void StartSwitchChapter(int b){
+	public void StartSwitchChapter(int targetChapterId){
 		isSwitchingChapter = true;
 		chapterB = null;
 
 		for (int i = 0; i < listMiniGenerator.Length; i++) {
-			if(listMiniGenerator[i].chapterId == b){
+			if(listMiniGenerator[i].chapterId == targetChapterId){
 				chapterB = listMiniGenerator[i];
 			}
 		}
 	}
 	
     public void Rearrange(int chapId){
-		UiMiniGeneratorsList _chapA = null;
-		UiMiniGeneratorsList _chapB = null;
-		UiMiniGeneratorsList _chapN = null;
+		UiMiniGeneratorsList _chapCur = null;
+		UiMiniGeneratorsList _chapPrev = null;
+		UiMiniGeneratorsList _chapNext = null;
         
         for(int i=0;i<listMiniGenerator.Length;i++){
 			if(listMiniGenerator[i].chapterId == chapId){
-				_chapA = listMiniGenerator[i];
+				_chapCur = listMiniGenerator[i];
 			}else if(listMiniGenerator[i].chapterId == chapId-1){
-				_chapB = listMiniGenerator[i];
+				_chapPrev = listMiniGenerator[i];
 			}else if(listMiniGenerator[i].chapterId == chapId+1){
-				_chapN = listMiniGenerator[i];
+				_chapNext = listMiniGenerator[i];
 			}
 		}
 
-		if(_chapA == null) return;
-		float _chapAx = _chapA.GetX();
+		if(_chapCur == null) return;
+		float _chapCurX = _chapCur.GetX();
 		
-		if(_chapB != null){
-			_chapB.SetX(_chapAx - UiMiniGeneratorsList.ItemWidth);
-			if(!_chapB.gameObject.activeInHierarchy){
-				_chapB.gameObject.SetActive(true);
+		if(_chapPrev != null){
+			_chapPrev.SetX(_chapCurX - UiMiniGeneratorsList.ItemWidth);
+			if(!_chapPrev.gameObject.activeInHierarchy){
+				_chapPrev.gameObject.SetActive(true);
 			}
 		}
 		
-		if(_chapN != null){
-			_chapN.SetX(_chapAx + UiMiniGeneratorsList.ItemWidth);
-			if(!_chapN.gameObject.activeInHierarchy){
-				_chapN.gameObject.SetActive(true);
+		if(_chapNext != null){
+			_chapNext.SetX(_chapCurX + UiMiniGeneratorsList.ItemWidth);
+			if(!_chapNext.gameObject.activeInHierarchy){
+				_chapNext.gameObject.SetActive(true);
 			}
 		}
 	        
@@ -591,8 +588,8 @@ public class CCanvas : MonoBehaviour{
 	}
 
     public void GenCollectAction(int chapId, int genId, bool isFinished = true){
-		foreach (UiMiniGeneratorsList dmCtrl in listMiniGenerator) {
-			if(dmCtrl.GenCollectAction(chapId, genId, isFinished)){
+		foreach (UiMiniGeneratorsList generatorList in listMiniGenerator) {
+			if(generatorList.GenCollectAction(chapId, genId, isFinished)){
 				break;
 			}
 		}

@@ -139,7 +139,7 @@ public class CGenerator : MonoBehaviour {
 
 		if(!isStarted) {
 
-            startInfoScale = bestRevIcon.transform.localScale;
+            startBestRevScale = bestRevIcon.transform.localScale;
 
             animator = transform.GetComponent<Animator>();
             if(animator != null) {
@@ -213,28 +213,23 @@ public class CGenerator : MonoBehaviour {
             {
                 heartProgressBar.fillAmount = 1;
             }
-            uint vCollectDuration = gen.CollectDuration;
-
-            double vRemain = percent > 0 ? (1 - percent) * vCollectDuration : 0;
-            string vRemainStr = StringUtils.TimeToString(vRemain);
-            countDown.text = vRemainStr;
+            double vRemain = percent > 0 ? (1 - percent) * gen.CollectDuration : 0;
+            countDown.text = StringUtils.TimeToString(vRemain);
         }
 
 		if(gen != null && savedMoney != playerData.GetChapter(chapterId).Money) {
-			int curNumPost = parent.canvasParent.topMenu.CurrentNumPostBuy;
-			
-			UpdateBuyPostState(curNumPost);
+			UpdateBuyPostState(parent.canvasParent.topMenu.CurrentNumPostBuy);
 			
 			savedMoney = playerData.GetChapter(chapterId).Money;			
 		}
 
         if (bestRevIcon.activeInHierarchy)
         {
-            newInfoScale = startInfoScale;
+            newBestRevScale = startBestRevScale;
             float popVal = Mathf.Sin(Time.time * 4.0f) * 0.4f;
-            newInfoScale.y += popVal;
-            newInfoScale.x += popVal;
-            bestRevIcon.transform.localScale = newInfoScale;
+            newBestRevScale.y += popVal;
+            newBestRevScale.x += popVal;
+            bestRevIcon.transform.localScale = newBestRevScale;
         }
 
     }
@@ -243,8 +238,8 @@ public class CGenerator : MonoBehaviour {
         
     }
     
-    Vector3 startInfoScale;
-    Vector3 newInfoScale;
+    Vector3 startBestRevScale;
+    Vector3 newBestRevScale;
 
     protected void LateUpdate() {
         
@@ -263,7 +258,7 @@ public class CGenerator : MonoBehaviour {
 		if(gen == null) return;
 		
 		ConfigurationManager cfgManager = SystemController.instance.ConfigManager;
-		GeneratorInfo genCost = cfgManager.ChapterConstInfo.GetGeneratorInfo(id);
+		GeneratorInfo genInfo = cfgManager.ChapterConstInfo.GetGeneratorInfo(id);
 		
 		// use current number of post when possible
 		double decr = gen.GetDecreasePostCostPercent();
@@ -271,10 +266,10 @@ public class CGenerator : MonoBehaviour {
 
 		int cur_count = curNumPost;
 		if(curNumPost == 0) {
-			cur_count = genCost.GetMaxPostCanBuy(gen.NumberGenerator, playerData.GetChapter(chapterId).Money, decr);
+			cur_count = genInfo.GetMaxPostCanBuy(gen.NumberGenerator, playerData.GetChapter(chapterId).Money, decr);
 			cur_count = cur_count > 0? cur_count : 1;
 		}
-		BigInteger cur_cost = genCost.GetCostNewPost(gen.NumberGenerator, cur_count, decr);
+		BigInteger cur_cost = genInfo.GetCostNewPost(gen.NumberGenerator, cur_count, decr);
 		SetCost(cur_cost);
 		
 		if(playerData.GetChapter(chapterId).Money < cur_cost) {
@@ -305,13 +300,13 @@ public class CGenerator : MonoBehaviour {
         CPlayerData playerData = CPlayerController.instance.PlayerData;
         CPlayerGenerator gen = playerData.GetGeneratorData(chapterId, id);
 		ConfigurationManager cfgManager = SystemController.instance.ConfigManager;
-		GeneratorInfo genCost = cfgManager.ChapterConstInfo.GetGeneratorInfo(id);
+		GeneratorInfo genInfo = cfgManager.ChapterConstInfo.GetGeneratorInfo(id);
 		
 		// use current number of post when possible
 		double decr = gen.GetDecreasePostCostPercent();
 		int numToBuy = parent.canvasParent.topMenu.CurrentNumPostBuy; 
 		if(numToBuy == 0) {
-			numToBuy = genCost.GetMaxPostCanBuy(gen.NumberGenerator, playerData.GetChapter(chapterId).Money, decr);
+			numToBuy = genInfo.GetMaxPostCanBuy(gen.NumberGenerator, playerData.GetChapter(chapterId).Money, decr);
 		} 	
 		
 		int prev_num = gen.NumberGenerator;
@@ -375,8 +370,8 @@ public class CGenerator : MonoBehaviour {
     public void ShowInfo() {
         CPlayerGenerator gen = CPlayerController.instance.PlayerData.GetGeneratorData(chapterId, id);
         if (gen != null) {
-            string[] arrCost = StringUtils.Number2Text(gen.MoneyInLoop);
-            revenue.text = "<sprite index=" + chapterId + "> " +  arrCost[0] + "  <size=20>" + arrCost[1] + "</size>";
+            string[] arrRevenue = StringUtils.Number2Text(gen.MoneyInLoop);
+            revenue.text = "<sprite index=" + chapterId + "> " +  arrRevenue[0] + "  <size=20>" + arrRevenue[1] + "</size>";
             levelNumber.text = gen.NumberGenerator.ToString();
 
             double left_percent = 0;

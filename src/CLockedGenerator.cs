@@ -7,9 +7,9 @@ public class CLockedGenerator : CGenerator
     {
         if (viewArena != null)
         {
-            Color color1 = viewArena.color;
-            color1.a = 0f;
-            viewArena.color = color1;
+            Color color = viewArena.color;
+            color.a = 0f;
+            viewArena.color = color;
         }
     }
 
@@ -34,16 +34,16 @@ public class CLockedGenerator : CGenerator
 
     public void Lock()
     {
-        Color color1 = buttonBg.color;
-        color1.a = 0f;
-        buttonBg.color = color1;
+        Color color = buttonBg.color;
+        color.a = 0f;
+        buttonBg.color = color;
     }
 
     public void Unlock()
     {
-        Color color1 = buttonBg.color;
-        color1.a = 1f;
-        buttonBg.color = color1;
+        Color color = buttonBg.color;
+        color.a = 1f;
+        buttonBg.color = color;
     }
 
     public void UnlockClicked()

@@ -275,9 +275,9 @@ public class CPopupTutorial : MonoBehaviour, IPointerDownHandler, IPointerUpHand
     /// </summary>
     public void ShowCharacter(string s, Vector3 pos) {
         character.GetComponent<RectTransform>().anchoredPosition3D = pos;
-        bool b = s.Length > 0;
-        contentText.gameObject.SetActive(b);
-        if (b && s != contentText.text) {
+        bool hasText = s.Length > 0;
+        contentText.gameObject.SetActive(hasText);
+        if (hasText && s != contentText.text) {
             targetText = s;
             curLengthText = 0;
             contentText.text = string.Empty;

@@ -176,23 +176,23 @@ public class UiMiniGeneratorsList : MonoBehaviour, IBeginDragHandler, IEndDragHa
         // Update the gameObjects in the list
         int count = 0;
         foreach (KeyValuePair<int, GeneratorMode> p in new List<KeyValuePair<int, GeneratorMode>>(generatorsMode)) {
-            int i = p.Key;
+            int genId = p.Key;
             bool bShowMini = false;
 
-            bool bUnlock = normalFullGenerators[i].Status == CGenerator.STATUS.UNLOCKED;
+            bool bUnlock = normalFullGenerators[genId].Status == CGenerator.STATUS.UNLOCKED;
 
-            lockedMiniGenerators[i].gameObject.SetActive(!bUnlock);
-            normalFullGenerators[i].gameObject.SetActive(bUnlock && !bShowMini);
+            lockedMiniGenerators[genId].gameObject.SetActive(!bUnlock);
+            normalFullGenerators[genId].gameObject.SetActive(bUnlock && !bShowMini);
 
             //Update the items offset
-            CGenerator generatorItem = lockedMiniGenerators[i];
+            CGenerator generatorItem = lockedMiniGenerators[genId];
             float itemHeight = miniItemHeight;
             if (bUnlock) {
-                generatorItem = normalFullGenerators[i];
+                generatorItem = normalFullGenerators[genId];
                 itemHeight = fullItemHeight;
             } else {
                 // Check for force fullmode
-                generatorsMode[i] = GeneratorMode.Full;
+                generatorsMode[genId] = GeneratorMode.Full;
             }
             nextY -= itemHeight / 2;
             RectTransform rectTransform = generatorItem.GetComponent<RectTransform>();
@@ -313,7 +313,7 @@ public class UiMiniGeneratorsList : MonoBehaviour, IBeginDragHandler, IEndDragHa
         ScrollRect scrollRect = GetComponent<ScrollRect>();
         scrollRect.vertical = true;
 
-        bool bIsLeft = true;
+        bool bSwitchToNext = true;
         float fDistance = (eventData.position.x - dragX);
         int nextChapterId = 0;
 
@@ -347,11 +347,11 @@ public class UiMiniGeneratorsList : MonoBehaviour, IBeginDragHandler, IEndDragHa
             }
             else
             {
-                bIsLeft = false;
+                bSwitchToNext = false;
             }
         }
 
-        if (bIsLeft)
+        if (bSwitchToNext)
         {
             CCanvas.instance.StartSwitchChapter(nextChapterId);
         }
@@ -393,7 +393,7 @@ public class UiMiniGeneratorsList : MonoBehaviour, IBeginDragHandler, IEndDragHa
             return;
         }
 
-        RectTransform t = (RectTransform)GetComponent<RectTransform>();
+        RectTransform t = GetComponent<RectTransform>();
         t.anchoredPosition = new Vector2(fDistance, t.anchoredPosition.y);
         CCanvas.instance.chapterB = CCanvas.instance.listMiniGenerator[nextChapterId - 1];
         CCanvas.instance.Rearrange(chapterId);
@@ -401,13 +401,13 @@ public class UiMiniGeneratorsList : MonoBehaviour, IBeginDragHandler, IEndDragHa
 
     public float GetX()
     {
-        RectTransform t = (RectTransform)GetComponent<RectTransform>();
+        RectTransform t = GetComponent<RectTransform>();
         return(t.anchoredPosition.x);
     }
 
     public void SetX(float x)
     {
-        RectTransform t = (RectTransform)GetComponent<RectTransform>();
+        RectTransform t = GetComponent<RectTransform>();
         t.anchoredPosition = new Vector2(x, t.anchoredPosition.y);
     }
     #endregion
