@@ -38,12 +38,11 @@ public class CNotification
             CPlayerChapter chapter = playerData.GetChapter(chapterPos + 1);
             if (chapter == null) return ;
             Dictionary<int, CPlayerGenerator> collectionDictionary = chapter.Generators;
-            uint  boostedTime = 0;
+            uint  longestCollectDuration = 0;
             int genTypeLongestCollected = -1;
             Dictionary<int, CPlayerGenerator> collectionBoosted = new Dictionary<int, CPlayerGenerator>();
 
 
-            SortedList<double, int> genIsNextTime = new SortedList<double, int>();
             foreach (int genTypeItem in collectionDictionary.Keys)
             {
 
@@ -62,9 +61,9 @@ public class CNotification
                         }
                         else
                         {
-                            if (collectionDictionary[genTypeItem].CollectDuration > boostedTime && collectionDictionary[genTypeItem].IsAutoTap() == false)
+                            if (collectionDictionary[genTypeItem].CollectDuration > longestCollectDuration && collectionDictionary[genTypeItem].IsAutoTap() == false)
                             {
-                                boostedTime = collectionDictionary[genTypeItem].CollectDuration;
+                                longestCollectDuration = collectionDictionary[genTypeItem].CollectDuration;
                                 genTypeLongestCollected = genTypeItem;
                             }
                            
@@ -79,9 +78,9 @@ public class CNotification
                 foreach( int key  in collectionBoosted.Keys )
                 {
                     double deltaTime = collectionDictionary[key].NextCollectTime.Subtract(timeNow.ToUniversalTime()).TotalSeconds;
-                    string cash = text.GetTextString("TXT_CURRENCY_NAME_" + (chapterPos + 1), TextManager.Lang.MAX).ToUpper();
+                    string currencyName = text.GetTextString("TXT_CURRENCY_NAME_" + (chapterPos + 1), TextManager.Lang.MAX).ToUpper();
                     string getnameOfGenerator = text.GetTextString(key.ToString(), TextManager.Lang.MAX);
-                    string contentString = text.GetTextString("TXT_NOTI_GENERATOR", TextManager.Lang.MAX).Replace("[nameOfGenerator]", getnameOfGenerator).Replace("[nameOfCurrency]", cash);
+                    string contentString = text.GetTextString("TXT_NOTI_GENERATOR", TextManager.Lang.MAX).Replace("[nameOfGenerator]", getnameOfGenerator).Replace("[nameOfCurrency]", currencyName);
 
                     TimeContent timeInWaitList = new TimeContent(deltaTime, contentString, 4, timeNow.AddSeconds(deltaTime));
                     if((timeInWaitList.pushTime - timeNow).TotalMinutes < 10)
@@ -95,9 +94,9 @@ public class CNotification
             else if (genTypeLongestCollected > 0)
             {
                 double deltaTime = collectionDictionary[genTypeLongestCollected].NextCollectTime.Subtract(timeNow.ToUniversalTime()).TotalSeconds;
-                string cash = text.GetTextString("TXT_CURRENCY_NAME_" + (chapterPos + 1), TextManager.Lang.MAX).ToUpper();
+                string currencyName = text.GetTextString("TXT_CURRENCY_NAME_" + (chapterPos + 1), TextManager.Lang.MAX).ToUpper();
                 string nameOfGeneratorLongestCollected = text.GetTextString(genTypeLongestCollected.ToString(), TextManager.Lang.MAX);
-                string contentString = text.GetTextString("TXT_NOTI_GENERATOR", TextManager.Lang.MAX).Replace("[nameOfGenerator]",  nameOfGeneratorLongestCollected).Replace("[nameOfCurrency]", cash);
+                string contentString = text.GetTextString("TXT_NOTI_GENERATOR", TextManager.Lang.MAX).Replace("[nameOfGenerator]",  nameOfGeneratorLongestCollected).Replace("[nameOfCurrency]", currencyName);
 
                 TimeContent timeInWaitList = new TimeContent(deltaTime, contentString, 4, timeNow.AddSeconds(deltaTime));
                 if ((timeInWaitList.pushTime - timeNow).TotalMinutes < 10)
@@ -219,8 +218,8 @@ public class CNotification
     public void ConductNotification(ref List<TimeContent>waitList, DateTime timeNow)
     {
 
-        List<TimeContent> late17List = new List<TimeContent>();
-        List<TimeContent> early17List = new List<TimeContent>();
+        List<TimeContent> before17List = new List<TimeContent>();
+        List<TimeContent> after17List = new List<TimeContent>();
 
 
 
@@ -230,76 +229,76 @@ public class CNotification
             if (waitList[i].pushTime <= new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 7, 0, 0))
             {
                 waitList[i].kind = 0; // sang
-                late17List.Add(waitList[i]);
+                before17List.Add(waitList[i]);
             }
             else if (waitList[i].pushTime <= new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 17, 0, 0))
             {
                 waitList[i].kind = 1;// chieu roi co
-                late17List.Add(waitList[i]);
+                before17List.Add(waitList[i]);
             }
             else
             {
                 waitList[i].kind = 2; // hoan toan chieu
-                early17List.Add(waitList[i]);
+                after17List.Add(waitList[i]);
             }
 
         }
         waitList.Clear();
 
-        Sort0To17(ref late17List); // sort lai cac thong bao
-        for (int i = 0; i < late17List.Count; i++)
+        Sort0To17(ref before17List); // sort lai cac thong bao
+        for (int i = 0; i < before17List.Count; i++)
         {
             if (i == 0)
             {
-                if (late17List[i].kind == 0)
+                if (before17List[i].kind == 0)
                 {
-                    late17List[i].pushTime = new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 7, 0, 0);
+                    before17List[i].pushTime = new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 7, 0, 0);
                 }
                 continue;
             }
-            double deltaTime = (late17List[i].pushTime - late17List[i - 1].pushTime).TotalSeconds;
+            double deltaTime = (before17List[i].pushTime - before17List[i - 1].pushTime).TotalSeconds;
             if (deltaTime < 3 * 3600)
             {
-                if (late17List[i - 1].pushTime.AddHours(3) > new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 17, 0, 0))
+                if (before17List[i - 1].pushTime.AddHours(3) > new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 17, 0, 0))
                 {
-                    late17List[i].pushTime = late17List[i - 1].pushTime.AddHours(3);
-                    early17List.Add(late17List[i]);
-                    late17List.Remove(late17List[i]);
+                    before17List[i].pushTime = before17List[i - 1].pushTime.AddHours(3);
+                    after17List.Add(before17List[i]);
+                    before17List.Remove(before17List[i]);
                     i--;
                     continue;
                 }
 
-                late17List[i].pushTime = late17List[i - 1].pushTime.AddHours(3);
+                before17List[i].pushTime = before17List[i - 1].pushTime.AddHours(3);
             }
 
             
         }
 
-        for (int i = 0; i < late17List.Count; i++)
+        for (int i = 0; i < before17List.Count; i++)
         {
-            waitList.Add(late17List[i]);
+            waitList.Add(before17List[i]);
         }
-        SortPushTime(ref early17List);
-        for (int i = 0; i < early17List.Count; i++)
+        SortPushTime(ref after17List);
+        for (int i = 0; i < after17List.Count; i++)
         {
             if (i != 0)
             {
-                double deltaTime = (early17List[i].pushTime - early17List[i - 1].pushTime).TotalSeconds;
+                double deltaTime = (after17List[i].pushTime - after17List[i - 1].pushTime).TotalSeconds;
                 if (deltaTime < 2 * 3600)
                 {
-                    early17List[i].pushTime = early17List[i - 1].pushTime.AddHours(2);
+                    after17List[i].pushTime = after17List[i - 1].pushTime.AddHours(2);
                 }
             }
           
         }
 
-        for (int i = 0; i < early17List.Count; i++)
+        for (int i = 0; i < after17List.Count; i++)
         {
-            waitList.Add(early17List[i]);
+            waitList.Add(after17List[i]);
         }
 
-        late17List.Clear();
-        early17List.Clear();
+        before17List.Clear();
+        after17List.Clear();
 
         List<TimeContent> waitListrollBackDay = new List<TimeContent>();
         if (CheckValidList(ref waitList, timeNow) == false)  // Kiem tra cac thong bao tren ngay $timeNow $
@@ -307,7 +306,6 @@ public class CNotification
 
             for (int i = waitList.Count - 1; i >= 0; i--)
             {
-                TimeContent timeContent1 = waitList[i];
                 if (DateTime.Compare(waitList[i].pushTime, new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 7, 0, 0).AddDays(1)) == 0)
                 {
                     waitList[i].needrollBack = true;
@@ -337,10 +335,10 @@ public class CNotification
         LeaveGameNotification(ref waitList, timeNow);
         NewGeneratorNotification(ref waitList, timeNow);
         ConductNotification(ref waitList, timeNow);
-        foreach (TimeContent mainObj in waitList)
+        foreach (TimeContent timeContent in waitList)
         {
-            CUtils.PushLocalNotification(mainObj.name, (mainObj.pushTime - timeNow).TotalSeconds);
-            UnityEngine.Debug.Log(mainObj.name + "----------------------------" + mainObj.pushTime);
+            CUtils.PushLocalNotification(timeContent.name, (timeContent.pushTime - timeNow).TotalSeconds);
+            UnityEngine.Debug.Log(timeContent.name + "----------------------------" + timeContent.pushTime);
         }
     }
     void SortPriority(ref List<TimeContent> listTime)//sort theo priority : 1 -> 4
@@ -429,13 +427,12 @@ public class CNotification
     }
     bool CheckValidList(ref List<TimeContent> listTime, DateTime timeNow)
     {
-        DateTime FA = new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 0, 0, 0).AddDays(1);
-        DateTime FB = new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 23, 59, 0).AddDays(1);
+        DateTime nextDayStart = new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 0, 0, 0).AddDays(1);
+        DateTime nextDayEnd = new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 23, 59, 0).AddDays(1);
         bool check = false;
         for (int i = 0; i < listTime.Count; i++)
         {
-            TimeContent A = listTime[i];
-            if (FA <= listTime[i].pushTime && listTime[i].pushTime < FB)
+            if (nextDayStart <= listTime[i].pushTime && listTime[i].pushTime < nextDayEnd)
             {
                 if (listTime[i].pushTime == new DateTime(timeNow.Year, timeNow.Month, timeNow.Day, 7, 0, 0).AddDays(1))
                 {

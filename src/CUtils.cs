@@ -11,8 +11,8 @@ public static class CUtils
     /// <param name="delaySecond">time delay(second)</param>
     public static void PushLocalNotification(string content, double delaySecond)
     {
-        TimeSpan elapsedTime = TimeSpan.FromSeconds(delaySecond);
-        NotificationManager.SendWithAppIcon(elapsedTime, Application.productName,
+        TimeSpan delay = TimeSpan.FromSeconds(delaySecond);
+        NotificationManager.SendWithAppIcon(delay, Application.productName,
             content, new Color(1f, 1f, 1f), NotificationIcon.Message);
     }
 
@@ -115,8 +115,8 @@ public static class CUtils
 
     public static string GetTextByID(string id)
     {
-        TextManager script = SystemController.instance.GetTextManager();
-        return script.GetText(id).ToString(script.currentLanguage);
+        TextManager textManager = SystemController.instance.GetTextManager();
+        return textManager.GetText(id).ToString(textManager.currentLanguage);
     }
     #endregion
 }

@@ -196,13 +196,12 @@ public class GALog
 
     public static string ClassifyNumber(int num, int range, int numDigit =2)
     {
-        int rangeType = range;
-        float division = 1.0f*num/rangeType ;
+        float division = 1.0f*num/range ;
         int oneDivision = Mathf.FloorToInt(division);
         int nextDivision = Mathf.CeilToInt(division);
         if (Mathf.Abs(division - nextDivision) < Mathf.Epsilon)
             nextDivision++;
-        return (oneDivision * rangeType).StandardizeInt(numDigit) + "-" + (nextDivision * rangeType).StandardizeInt(numDigit);
+        return (oneDivision * range).StandardizeInt(numDigit) + "-" + (nextDivision * range).StandardizeInt(numDigit);
     }
     
     

@@ -44,14 +44,13 @@ public class StringUtils {
     {
         // The result is a pair: [0] holds the number text and [1] the scale word, which is empty
         // below a million.
-        string[] map = new string[2];
+        string[] result = new string[2];
         // Below a million the value fits an int and is shown whole with group separators, so
         // 999999 gives "999,999" and no scale word.
         if (num<1000000){
-            int to = BigInteger.ToInt32(num);
-            map[0] = string.Format("{0:N0}",to);
-            map[1] = string.Empty;
-            return map;
+            result[0] = string.Format("{0:N0}",BigInteger.ToInt32(num));
+            result[1] = string.Empty;
+            return result;
         }
 
         string end = "illion";
@@ -73,28 +72,27 @@ public class StringUtils {
 		sn = sn.Substring(0,sn.Length-3*divindex);
 		double dv = Convert.ToDouble(sn);
 		dv *=0.001;
-        map[0] = string.Format("{0:F2}",dv);
+        result[0] = string.Format("{0:F2}",dv);
 
         // Scales 1 to 9 are read from divs at index divindex − 1. From 10 on, the word is built
         // from units, tens and hundreds prefixes; divindex 12 gives "duo" + "dec" + "" + "illion"
         // = "duodecillion".
         if (divindex<10) {
-			map[1] = divs[divindex - 1]+end;
+			result[1] = divs[divindex - 1]+end;
 		} else {
-			map[1] = para1[divindex%10];
-			map[1]+=para10[divindex%100/10];
-			map[1]+=para100[divindex/100]+end;
+			result[1] = para1[divindex%10];
+			result[1]+=para10[divindex%100/10];
+			result[1]+=para100[divindex/100]+end;
 		}
         
-        return map;
+        return result;
     }
     public static  string TimeToString(double millis) {
-		TimeSpan tinder = TimeSpan.FromMilliseconds(millis);
-		int milli = tinder.Milliseconds;
-		int sec= tinder.Seconds;
-		int min= tinder.Minutes;
-		int hours= tinder.Hours;
-		int day = tinder.Days;
+		TimeSpan timeSpan = TimeSpan.FromMilliseconds(millis);
+		int sec= timeSpan.Seconds;
+		int min= timeSpan.Minutes;
+		int hours= timeSpan.Hours;
+		int day = timeSpan.Days;
 
 		StringBuilder sb = new StringBuilder(16);
 		// Days are folded into the hour count so it keeps climbing past 24, and milliseconds are

@@ -141,8 +141,8 @@ public class SystemController : MonoBehaviour
                 notificationManager.PushAllNotification(ref listTimeToPush);
 
             // The logged value is the time from the last focus gain up to this pause.
-            TimeSpan offTime = DateTime.Now - sessionStartTime;
-            GALog.GALogMinuteBySession(offTime.TotalMinutes);
+            TimeSpan sessionTime = DateTime.Now - sessionStartTime;
+            GALog.GALogMinuteBySession(sessionTime.TotalMinutes);
         }
     }
     #endregion

@@ -36,11 +36,11 @@ public class TextManager
 
         public string ToString(Lang lang)
         {
-            int detail = (int)lang;
+            int index = (int)lang;
             // A row with fewer language columns than the requested index yields an empty string
             // and does not throw.
-            if (detail < m_texts.Count)
-                return m_texts[detail];
+            if (index < m_texts.Count)
+                return m_texts[index];
             return string.Empty;
         }
 
@@ -80,14 +80,12 @@ public class TextManager
 
     public string GetTextString(string id, Lang language = Lang.MAX)
     {
-        string txtOutput = string.Empty;
         Text t = GetText(id);
         if (t == null)
             return id;
 
         // MAX works as a "use current language" marker in this method.
-        txtOutput = t.ToString(language == Lang.MAX ? currentLanguage : language);
-        return txtOutput;
+        return t.ToString(language == Lang.MAX ? currentLanguage : language);
     }
 
     public string[] GetMenuItemsText()
