@@ -87,13 +87,13 @@ public class CDebugSetting : CPopup {
 		CGDSetting gdSetting = CPlayerController.instance.GdSetting;
 		
 		DateTime currDateTime = DateTime.Now;
-		TimeSpan runningTime = new TimeSpan(currDateTime.Subtract(gdSetting.chapterStartTime[0]).Ticks);
+		TimeSpan runningTime = currDateTime.Subtract(gdSetting.chapterStartTime[0]);
 		string result = "Time played:   " + String.Format("{0:00}:{1:00}:{2:00}", (int)runningTime.TotalHours, runningTime.Minutes, runningTime.Seconds) + "\n";
 		
 		CPlayerData playerData = CPlayerController.instance.PlayerData;
 		for(int i = 1; i < CPlayerData.TOTAL_CHAPTER; i++) {
 			if(playerData.GetChapter(i) != null) {
-				runningTime = TimeSpan.FromTicks(currDateTime.Subtract(gdSetting.chapterStartTime[i]).Ticks);
+				runningTime = currDateTime.Subtract(gdSetting.chapterStartTime[i]);
 				result +=  "<sprite index=" + i + ">  " + String.Format("{0:00}:{1:00}:{2:00}", (int)runningTime.TotalHours, runningTime.Minutes, runningTime.Seconds);		
 				result +=  (i%2 == 1)? "\t\t":"\n";		
 			}

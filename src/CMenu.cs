@@ -5,10 +5,10 @@ public class CMenu : CPopup {
 
     public override void Close()
     {
-        Animator animArena = transform.GetComponent<Animator>();
-        if (animArena != null)
+        Animator animator = transform.GetComponent<Animator>();
+        if (animator != null)
         {
-            animArena.Play("anim_mainmenu_close");
+            animator.Play("anim_mainmenu_close");
         }
     }
 

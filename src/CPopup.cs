@@ -26,10 +26,10 @@ public class CPopup : MonoBehaviour
 
     public virtual void Close()
     {
-        Animator animArena = transform.GetComponent<Animator>();
-        if (animArena != null)
+        Animator animator = transform.GetComponent<Animator>();
+        if (animator != null)
         {
-            animArena.Play("anim_ResetPopup_close");
+            animator.Play("anim_ResetPopup_close");
         }
     }
 

@@ -30,7 +30,7 @@ public class CPopupChapter : CPopup
     /// it read the current chapter. The marker is the pressed object's first child, and the other
     /// markers are cleared before this one is turned on.
     /// </summary>
-    public void ButtonChapter1Clicked(GameObject temp)
+    public void ButtonChapter1Clicked(GameObject chapterButton)
     {
         CCanvas.instance.chapterId = 1;
         CCanvas.instance.RefreshListGeneratorUI();
@@ -39,11 +39,11 @@ public class CPopupChapter : CPopup
 
         Debug.Log("CCanvas.instance.chapterId : " + CCanvas.instance.chapterId);
         CRoomManager.instance.SetActiveRoomsChapter(CCanvas.instance.chapterId);
-        DisableOtherChoice(temp);
-        temp.transform.GetChild(0).gameObject.SetActive(true);
+        DisableOtherChoice(chapterButton);
+        chapterButton.transform.GetChild(0).gameObject.SetActive(true);
     }
 
-    public void ButtonChapter2Clicked(GameObject temp)
+    public void ButtonChapter2Clicked(GameObject chapterButton)
     {
         CCanvas.instance.chapterId = 2;
         CCanvas.instance.RefreshListGeneratorUI();
@@ -51,8 +51,8 @@ public class CPopupChapter : CPopup
         CDynamicSkinByChapter.UpdateAllSkin();
         Debug.Log("CCanvas.instance.chapterId : " + CCanvas.instance.chapterId);
         CRoomManager.instance.SetActiveRoomsChapter(CCanvas.instance.chapterId);
-        DisableOtherChoice(temp);
-        temp.transform.GetChild(0).gameObject.SetActive(true);
+        DisableOtherChoice(chapterButton);
+        chapterButton.transform.GetChild(0).gameObject.SetActive(true);
     }
 
     public void CloseClickHandler()
@@ -91,8 +91,8 @@ public class CPopupChapter : CPopup
             string[] earn1AndUnit = StringUtils.Number2Text(chapter1.Money);
             chapter1Earning.text = "<sprite index=1> " + earn1AndUnit[0] + "\n<size=25>" + earn1AndUnit[1] + "</size>";
 
-            string[] earn1AndUnit1 = StringUtils.Number2Text(configManager.MiscConst.GetFirstValueCanReset(1));
-            chapter1Reset.text = "<sprite index=2> " + earn1AndUnit1[0] + "\n<size=25>" + earn1AndUnit1[1] + "</size>";
+            string[] reset1AndUnit = StringUtils.Number2Text(configManager.MiscConst.GetFirstValueCanReset(1));
+            chapter1Reset.text = "<sprite index=2> " + reset1AndUnit[0] + "\n<size=25>" + reset1AndUnit[1] + "</size>";
         }
         else
         {
@@ -106,8 +106,8 @@ public class CPopupChapter : CPopup
             string[] earn2AndUnit = StringUtils.Number2Text(chapter2.Money);
             chapter2Earning.text = "<sprite index=2> " + earn2AndUnit[0] + "\n<size=25>" + earn2AndUnit[1] + "</size>";
 
-            string[] earn2AndUnit1 = StringUtils.Number2Text(configManager.MiscConst.GetFirstValueCanReset(2));
-            chapter2Reset.text = "<sprite index=3> " + earn2AndUnit1[0] + "\n<size=25>" + earn2AndUnit1[1] + "</size>";
+            string[] reset2AndUnit = StringUtils.Number2Text(configManager.MiscConst.GetFirstValueCanReset(2));
+            chapter2Reset.text = "<sprite index=3> " + reset2AndUnit[0] + "\n<size=25>" + reset2AndUnit[1] + "</size>";
         }
         else
         {

@@ -52,53 +52,53 @@ public class CPopupSetting : CPopup
             // A label uses its CDynamicText component with a text id when it has one, and
             // otherwise gets the looked-up string written directly. The same local is reused for
             // all three labels.
-            CDynamicText dynamicSoundText = SoundText.GetComponent<CDynamicText>();
+            CDynamicText dynamicText = SoundText.GetComponent<CDynamicText>();
             if (playerSetting.IsSoundOn)
             {
-                if (dynamicSoundText != null)
-                    dynamicSoundText.SetTextID("TXT_ON");
+                if (dynamicText != null)
+                    dynamicText.SetTextID("TXT_ON");
                 else
                     this.SoundText.text = configManager.GetTextManager().GetTextString("TXT_ON", TextManager.Lang.MAX);
                 this.SoundOff.gameObject.SetActive(false);
             }
             else
             {
-                if (dynamicSoundText != null)
-                    dynamicSoundText.SetTextID("TXT_OFF");
+                if (dynamicText != null)
+                    dynamicText.SetTextID("TXT_OFF");
                 else
                     this.SoundText.text = configManager.GetTextManager().GetTextString("TXT_OFF", TextManager.Lang.MAX);
                 this.SoundOff.gameObject.SetActive(true);
             }
-            dynamicSoundText = this.MusicText.GetComponent<CDynamicText>();
+            dynamicText = this.MusicText.GetComponent<CDynamicText>();
             if (playerSetting.IsMusicOn)
             {
-                if (dynamicSoundText != null)
-                    dynamicSoundText.SetTextID("TXT_ON");
+                if (dynamicText != null)
+                    dynamicText.SetTextID("TXT_ON");
                 else
                     this.MusicText.text = configManager.GetTextManager().GetTextString("TXT_ON", TextManager.Lang.MAX);
                 this.MusicOff.gameObject.SetActive(false);
             }
             else
             {
-                if (dynamicSoundText != null)
-                    dynamicSoundText.SetTextID("TXT_OFF");
+                if (dynamicText != null)
+                    dynamicText.SetTextID("TXT_OFF");
                 else
                     this.MusicText.text = configManager.GetTextManager().GetTextString("TXT_OFF", TextManager.Lang.MAX);
                 this.MusicOff.gameObject.SetActive(true);
             }
-            dynamicSoundText = NotifyText.GetComponent<CDynamicText>();
+            dynamicText = NotifyText.GetComponent<CDynamicText>();
             if (playerSetting.IsNotifyOn)
             {
-                if (dynamicSoundText != null)
-                    dynamicSoundText.SetTextID("TXT_ON");
+                if (dynamicText != null)
+                    dynamicText.SetTextID("TXT_ON");
                 else
                     this.NotifyText.text = configManager.GetTextManager().GetTextString("TXT_ON", TextManager.Lang.MAX);
                 this.NotifyOff.gameObject.SetActive(false);
             }
             else
             {
-                if (dynamicSoundText != null)
-                    dynamicSoundText.SetTextID("TXT_OFF");
+                if (dynamicText != null)
+                    dynamicText.SetTextID("TXT_OFF");
                 else
                     this.NotifyText.text = configManager.GetTextManager().GetTextString("TXT_OFF", TextManager.Lang.MAX);
                 this.NotifyOff.gameObject.SetActive(true);

@@ -77,16 +77,16 @@ public class CUiWelcomeBack: CPopup
 		}
 
 		var img = watchAdsButton.GetComponent<Image>();
-		var tmp = img.color;
+		var color = img.color;
 		if (CAdsManager.instance.IsAdsAvailable())
 		{
-			tmp.a = 1;
+			color.a = 1;
 		}
 		else
 		{
-			tmp.a = 0;	
+			color.a = 0;	
 		}
-		img.color = tmp;
+		img.color = color;
 	}
 
 	void Screen2Start()

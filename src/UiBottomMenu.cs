@@ -18,12 +18,8 @@ public class UiBottomMenu : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        var rt = container.rect;
-
-        float w = rt.width;
-
         // The bar is split into five equal slots, whatever the number of items.
-        gap = w / 5;
+        gap = container.rect.width / 5;
         
         if(items != null) {
             for(int i = 0; i < items.Length; ++i) {
@@ -62,10 +58,9 @@ public class UiBottomMenu : MonoBehaviour
         for(int i = 0; i < items.Length; ++i) {
             var item = items[i];
             if (item.item == eItem) {
-                bool actived = item.IsActive;
                 // Toggling means that clicking the button that is already highlighted turns it
                 // off.
-                item.SetActive(!actived);
+                item.SetActive(!item.IsActive);
             } else {
                 // be sure all other item is off
                 if (item.IsActive) {

@@ -19,8 +19,7 @@ public class UiRecoverDailyRewardPopup : CPopup {
     // Start is called before the first frame update
     void Start()
     {
-        TextManager.Lang lang = TextManager.Lang.EN;
-        string st = SystemController.instance.GetTextManager().GetTextString("TXT_RECLAIM_DAILY_REWARD_DESC", lang);
+        string st = SystemController.instance.GetTextManager().GetTextString("TXT_RECLAIM_DAILY_REWARD_DESC", TextManager.Lang.EN);
         // The day field replaces the [number] placeholder.
         st = st.Replace("[number]", day.ToString());
         description.text = st;

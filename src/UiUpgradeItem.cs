@@ -192,8 +192,7 @@ public class UiUpgradeItem : MonoBehaviour {
         if (icon == null)
             return;
         if (tab == UiUpgrades.UpgradeTab.TAB3) {
-            Sprite s = Resources.Load<Sprite>("UpgradeIcons/upgradeprofitchap" + chapterId);
-            icon.sprite = s;
+            icon.sprite = Resources.Load<Sprite>("UpgradeIcons/upgradeprofitchap" + chapterId);
             return;
         }
         UpgradeItemInfo itemInfo = SystemController.instance.configManager.GetUpgradeItemInfoById(Id);
