@@ -27,14 +27,14 @@ public class CDynamicSkinByChapter : MonoBehaviour {
 
     public void UpdateSkin()
     {
-        Image reference = GetComponent<Image>();
-        if (reference != null)
+        Image image = GetComponent<Image>();
+        if (image != null)
         {
             int chapIndex = CCanvas.instance.chapterId - 1;
 
             if (chapIndex < listSkinByChapter.Length)
             {
-                reference.overrideSprite = listSkinByChapter[chapIndex];
+                image.overrideSprite = listSkinByChapter[chapIndex];
             }
         }
     }

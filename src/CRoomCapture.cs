@@ -31,12 +31,12 @@ public class CRoomCapture : MonoBehaviour {
     /// </summary>
     public void SetActiveAllCCat(bool value)
     {
-        List<Transform> stack = new List<Transform>();
-        stack.Add(this.transform);
-        while (stack.Count > 0)
+        List<Transform> queue = new List<Transform>();
+        queue.Add(this.transform);
+        while (queue.Count > 0)
         {
-            Transform tr = stack[0];
-            stack.RemoveAt(0);
+            Transform tr = queue[0];
+            queue.RemoveAt(0);
             if (tr.GetComponent<CCat>() != null)
             {
                 tr.gameObject.SetActive(value);
@@ -49,17 +49,17 @@ public class CRoomCapture : MonoBehaviour {
             int len = tr.childCount;
             for (int i = 0; i < len; ++i)
             {
-                stack.Add(tr.GetChild(i));
+                queue.Add(tr.GetChild(i));
             }
         }
     }
 
     public void CaptureAllRoom()
     {
-        var temp = contentList.GetComponentsInChildren<CGenerator>();
-        for (int i = 0, len = temp.Length; i < len; ++i)
+        var generators = contentList.GetComponentsInChildren<CGenerator>();
+        for (int i = 0, len = generators.Length; i < len; ++i)
         {
-            var tex = toTexture2D(temp[i].viewArena.texture as RenderTexture);
+            var tex = toTexture2D(generators[i].viewArena.texture as RenderTexture);
             // Files are numbered from 101 in child order, so the third generator writes
             // Room103.png into Assets/Resources/Thumbnails.
             int index = 100 + i + 1;

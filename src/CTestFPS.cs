@@ -23,8 +23,8 @@ public class CTestFPS : MonoBehaviour {
 	void Update () {
 		count++;
 		if (count >= 10) {
-			float realCurrent = ((float)count) / (Time.realtimeSinceStartup - lastTime);
-			string sDebug = "Build " + Application.version + " - fps = " + Mathf.RoundToInt(realCurrent).ToString();
+			float fps = ((float)count) / (Time.realtimeSinceStartup - lastTime);
+			string sDebug = "Build " + Application.version + " - fps = " + Mathf.RoundToInt(fps).ToString();
 			GetComponent<Text>().text = sDebug;
 			this.Reset ();
 		}

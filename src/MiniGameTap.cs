@@ -85,10 +85,10 @@ public class MiniGameTap : MonoBehaviour
 			RectTransform rect = icon.GetComponent<RectTransform>();
 			Vector2 pos = rect.localPosition;
 
-			float up = speed * Time.fixedDeltaTime;
-			pos.x += Mathf.Sign(direction) * up;
-			float calculate = Mathf.Sin(Time.fixedTime * frequency + phase) * magnitude;
-			pos.y += calculate;
+			float step = speed * Time.fixedDeltaTime;
+			pos.x += Mathf.Sign(direction) * step;
+			float bobOffset = Mathf.Sin(Time.fixedTime * frequency + phase) * magnitude;
+			pos.y += bobOffset;
 
 			rect.localPosition = pos;
 		}
@@ -113,17 +113,17 @@ public class MiniGameTap : MonoBehaviour
 	void Update()
 	{
 		deltaTime += Time.deltaTime;
-		float up = alphaChangeRate - (alphaChangeRate - deltaTime) / alphaChangeRate;
-		float alpha = Mathf.Clamp01(up);
+		float fadeProgress = alphaChangeRate - (alphaChangeRate - deltaTime) / alphaChangeRate;
+		float alpha = Mathf.Clamp01(fadeProgress);
 
 		if (isFading)
 		{
-		    alpha = 1.0f - up;
+		    alpha = 1.0f - fadeProgress;
 		}
 
-		if (up >  1.0f)
+		if (fadeProgress >  1.0f)
 		{
-		    up = 1.0f;
+		    fadeProgress = 1.0f;
 			deltaTime =  0.0f;
 			isFading = !isFading;
 		}
@@ -147,9 +147,9 @@ public class MiniGameTap : MonoBehaviour
 		int maxNegativeIcons = (int)(negativeIcons.Count * progress);
 		float borderOx = leftBorder + (progress * (rightBorder - leftBorder));
 
-        float newIconsUp = (Time.time - beginningTime) / emoIncSpeed;
+        float newIconsRatio = (Time.time - beginningTime) / emoIncSpeed;
 		
-        int newIconsValue = (int)(newIconsUp * maxIconsCount);
+        int newIconsValue = (int)(newIconsRatio * maxIconsCount);
 
         if (newIconsValue > maxIconsCount)
         {
@@ -200,8 +200,8 @@ public class MiniGameTap : MonoBehaviour
 		{
 			return 1.0f;
 		}
-		float up = requiredTaps - (requiredTaps - tapCount);
-		return up /requiredTaps;
+		float doneTaps = requiredTaps - (requiredTaps - tapCount);
+		return doneTaps /requiredTaps;
 	}
 
 	private void UpdateProgress()
@@ -212,9 +212,9 @@ public class MiniGameTap : MonoBehaviour
 		float progressInv = 1.0f - GetTappingProgress();
 
 		float maskWidth = mask.rect.width;
-		float down = 5.0f + maskWidth * progressInv;
+		float rightInset = 5.0f + maskWidth * progressInv;
 
-		offsetMax.x = -down;
+		offsetMax.x = -rightInset;
 		mask.offsetMax = offsetMax;
 	}
 
