@@ -424,9 +424,7 @@ public class CPlayerChapter
 
     public double GetAllSpeedUpMultiplier(int genId)
     {
-        double result = 1.0;
-        result = generators[genId].GetSpeedUpBuff(genId);
-        return result;
+        return generators[genId].GetSpeedUpBuff(genId);
     }
 
     public int GetIbShopItemCount(int itemId)
